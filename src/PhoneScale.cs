@@ -1,0 +1,25 @@
+using UnityEngine;
+
+///============================================================================
+/// <summary>
+/// Scales sprites and scene geo to better match phone screen
+/// </summary>
+///============================================================================
+/// 
+public class PhoneScale : MonoBehaviour 
+{
+	/// <summary>
+	/// Not used by the code shown.
+	/// </summary>
+	private const float scale = 0.75f;
+	// Use this for initialization
+	public void Start () 
+	{
+		// The portrait branch is empty, so no scaling happens on any layout.
+		if (Game.LAYOUT == ScreenLayout.PORTRAIT)
+		{
+		}
+	}
+
+	
+}
