@@ -1,7 +1,7 @@
 using System;
 
 public enum LayoutType { PHONE, TABLET }
-public enum SplashScreens { HOF, HOF_MERIDIAN, BIGFISH_HOF_MERIDIAN, CHINESE, TAIWANESE, SE_ASIA }
+public enum SplashScreens { RENRINEX, RENRINEX_MERIDIAN, PELLARA_RENRINEX_MERIDIAN, CHINESE, TAIWANESE, SE_ASIA }
 public enum UserInteractionType { TOUCH, MOUSE, CONSOLE }
 
 

@@ -193,9 +193,8 @@ public class ChapterSelector : ClickableObject
                 }
                 else if (buttons.Count == 2)
                 {
-                    // Two buttons are restart then continue. The name check also handles the
-                    // reverse order, and the fallback index+1 relies on index 0 being the one
-                    // checked.
+                    // Two buttons are restart then continue; the name check also handles the
+                    // reverse order.
                     int restartButtonIndex = (buttons[0].name == "button_continue") ? 0 : 1;
 
                     // if this button is active, pick it
@@ -206,7 +205,7 @@ public class ChapterSelector : ClickableObject
                     else
                     {
                         // otherwise highlight the other button
-                        ConsoleController.Instance.HighlightMenuButton(buttons[restartButtonIndex + 1]);
+                        ConsoleController.Instance.HighlightMenuButton(buttons[1 - restartButtonIndex]);
                     }
                 }
             }
@@ -338,10 +337,8 @@ public class ChapterSelector : ClickableObject
             }
         }
 
-        // Clamping to lastChapterNr, which is a chapter number, keeps the index in range. The
-        // second clamp has no effect on the value.
-        curIdx = Mathf.Clamp(curIdx, 0, lastChapterNr);
-        curIdx = Mathf.Clamp(curIdx, 0, curIdx);
+        // Clamped to the cards built, so the trailing episode card can be the one shown.
+        curIdx = Mathf.Clamp(curIdx, 0, chapters.Count - 1);
 
         // Setting oldPos too keeps FixedUpdate from reading the jump as a huge drag velocity.
         curPos = oldPos = -curIdx;

@@ -294,7 +294,9 @@ public class ClickableObject : MonoBehaviour
 						}
 					}
 					
-					ButtonsController buttons = GameObject.Find("newcam/camera/buttons").GetComponent<ButtonsController>();
+					// Menus have no buttons object; the click still goes through.
+					GameObject buttonsObj = GameObject.Find("newcam/camera/buttons");
+					ButtonsController buttons = buttonsObj ? buttonsObj.GetComponent<ButtonsController>() : null;
 					
 					if(buttons)
                         buttons.Select(string.Empty);
@@ -419,11 +421,11 @@ public class ClickableObject : MonoBehaviour
 						
 						if(texMap != null)
 						{
-							HeroController hero = heroObj.GetComponent<HeroController>();
+							HeroController heroToTexture = heroObj.GetComponent<HeroController>();
 							
-							if(hero)
+							if(heroToTexture)
 							{
-								hero.SetTextureMap(texMap);
+								heroToTexture.SetTextureMap(texMap);
 							}
 						}
 					}
@@ -529,7 +531,7 @@ public class ClickableObject : MonoBehaviour
 					PersistentData.SetInt(PersistentData.CURRENT_CHAPTER, Convert.ToInt32(commandValues[0]));
 					break;
 				case "playdeviceanim":
-					if (Game.LAYOUT == DeviceLayout.PHONE)
+					if (Game.LAYOUT == LayoutType.PHONE)
 					{
 						// Appending _phone changes the shared values array before falling through
 						// to playanim, so the phone versions of the clips are played.
@@ -1417,6 +1419,12 @@ public class ClickableObject : MonoBehaviour
 			GetComponent<SphereCollider>().enabled = false;
 		}
 		
+		if(isLoading)
+		{
+			// On load there is no fade out; the object starts hidden.
+			fadeAlpha = 0f;
+		}
+		
 		var particleSystem = GetComponent<ParticleSystem>();
         if (particleSystem)
         {
@@ -1450,8 +1458,8 @@ public class ClickableObject : MonoBehaviour
         disabled = true;
 
 		// With a timed fade, DeactivateDone runs from Update once alpha reaches zero. An instant
-		// fade has no such step, so it has to run here.
-		if(fade == Fade.INSTANT)
+		// fade or a load has no such step, so it has to run here.
+		if(fade == Fade.INSTANT || isLoading)
 		{
 			DeactivateDone();
 		}

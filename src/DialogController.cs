@@ -245,6 +245,11 @@ public class DialogController : MonoBehaviour
             {
               Next(false);
             }
+            else
+            {
+              // The last page has run out: close, which calls the callback.
+              DialogReset();
+            }
           }
         }
       }
@@ -366,7 +371,8 @@ public class DialogController : MonoBehaviour
       if (savedObj)
       {
         messageObj = savedObj.GetComponent<ClickableObject>();
-        messageObj.SetCommentIndex(messageIdx);
+        // The object's next click goes on with the comment after the saved one.
+        messageObj.SetCommentIndex(textID + 1);
       }
 
       // The text is re-read from the parser instead of being saved, so the saved indices are only
@@ -451,11 +457,13 @@ public class DialogController : MonoBehaviour
     inventoryItem = string.Empty;
     containerTargetPos = 0f;
     lastVoiceFilename = string.Empty;
-    // The callback is cleared before SaveState so it fires only once per dialog.
-    if (dialogDoneCallback != null)
+    // The callback is cleared before it runs, so it fires only once per dialog even when it
+    // starts the next one.
+    DialogDone done = dialogDoneCallback;
+    dialogDoneCallback = null;
+    if (done != null)
     {
-      dialogDoneCallback();
-      dialogDoneCallback = null;
+      done();
     }
     SaveState();
   }
@@ -759,15 +767,10 @@ public class DialogController : MonoBehaviour
 
   public void SetDialogMessage(ClickableObject obj, string msg, string invItem, DialogDone callback = null)
   {
-    dialogDoneCallback = callback;
-    // A previous dialog's callback is fired and cleared before the reset, so only this call's
-    // callback fires from DialogReset later.
-    if (dialogDoneCallback != null)
-    {
-      dialogDoneCallback();
-      dialogDoneCallback = null;
-    }
+    // The reset fires and clears a previous dialog's callback, so only this call's callback
+    // fires from DialogReset later.
     DialogReset();
+    dialogDoneCallback = callback;
     VoiceController.Stop();
 
     messageObj = obj;
@@ -799,6 +802,7 @@ public class DialogController : MonoBehaviour
       textID = parser.GetTextId();
       // Comment voice numbering starts at the parser's current text id.
       nextVoiceIdx = textID;
+      CheckDialogAchievementHack(messageObjName, textID);
       if (!Game.VIDEO_RECORDING_BUILD)
       {
         ActivateSimple();

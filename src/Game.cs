@@ -1119,6 +1119,7 @@ public class Game : MonoBehaviour
 	public static void SetSelectedLanguage(GameLanguage lang)
 	{
 		LANGUAGE = lang;
+		hasSelectedALanguage = true;
 
 		// Saved in upper case to match the parsing in Start.
 		PersistentData.SetString(PersistentData.LANGUAGE, lang.ToString().ToUpper());

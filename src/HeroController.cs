@@ -180,6 +180,8 @@ public class HeroController : MonoBehaviour
 
         string clickedObject = PersistentData.GetString(PersistentData.CLICKED_OBJECT);
         PersistentData.State heroHasDestination = PersistentData.GetState(PersistentData.HERO_HAS_SAVED_DESTINATION);
+        // Read before the click is replayed, since the "click" command saves running as off.
+        bool wasRunning = PersistentData.GetState(PersistentData.HERO_IS_RUNNING) == PersistentData.State.ENABLED;
 
         // A saved clicked object takes priority over a saved destination; replaying the click
         // re-walks the hero there.
@@ -189,13 +191,13 @@ public class HeroController : MonoBehaviour
 
             // Restored after the click or destination is re-issued, because SetHeroSickness above
             // always clears isRunning.
-            isRunning = PersistentData.GetState(PersistentData.HERO_IS_RUNNING) == PersistentData.State.ENABLED;
+            isRunning = wasRunning;
         }
         else if (heroHasDestination == PersistentData.State.ENABLED)
         {
             float heroDestination = PersistentData.GetFloat(PersistentData.HERO_LAST_DESTINATION);
             SetDestination(heroDestination);
-            isRunning = PersistentData.GetState(PersistentData.HERO_IS_RUNNING) == PersistentData.State.ENABLED;
+            isRunning = wasRunning;
         }
     }
 
@@ -465,7 +467,7 @@ public class HeroController : MonoBehaviour
     /// </summary>
     public void SetPosition(float newPos, float newHeight, Direction dir)
     {
-        if ((transform.localScale.x > 0 && dir == Direction.Left) || (transform.localScale.x < 0 && dir == Direction.Right))
+        if ((transform.localScale.x < 0 && dir == Direction.Left) || (transform.localScale.x > 0 && dir == Direction.Right))
         {
             transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
         }
@@ -697,7 +699,7 @@ public class HeroController : MonoBehaviour
             LevelParameters levelParameters = level.GetComponent<LevelParameters>();
             if (levelParameters != null)
             {
-                if (Camera.main.GetComponent<WarpController>().GetGameTime() == LevelParameters.Time.PAST)
+                if (Camera.main.GetComponent<WarpController>().GetGameTime() == WarpController.GameTime.PAST)
                 {
                     if (levelParameters.footstepPast != null)
                     {

@@ -131,7 +131,7 @@ public class InventoryItem : ClickableObject {
 			}
 			GameObject.Find("camera/dialog").GetComponent<DialogController>().SetActionMessage(text);
 		} else {
-			GameObject.Find("camera/dialog").GetComponent<DialogController>().SetDialogMessage(this, text, name, null);
+			GameObject.Find("camera/dialog").GetComponent<DialogController>().SetDialogMessage(this, text, "none", null);
 		}
 		DoAction();
 	}

@@ -54,7 +54,7 @@ public class LevelManager : MonoBehaviour
 			type = Type.USE_POS;
 			levelPos = newPos;
 			levelHeight = newHeight;
-			dir = isFacingRight ? HeroController.Direction.RIGHT : HeroController.Direction.LEFT;
+			dir = isFacingRight ? HeroController.Direction.Right : HeroController.Direction.Left;
 		}
 		
 		public Destination (string levelName)

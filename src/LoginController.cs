@@ -35,6 +35,9 @@ public class LoginController : MonoBehaviour {
 
 	private void Awake () {
 
+		// The server address is a setting (GameSettings), not the inspector's value.
+		serverURL = GameSettings.Get(GameSettings.LOGIN_URL);
+
 		// Checks the references
 		if (!emailTextField || !passTextField) {
 			if (Game.DEBUG_BUILD) Debug.LogError("(" + GetType() + ") - Error: Not all TextFields have been assigned!", this);
@@ -277,7 +280,7 @@ public class LoginController : MonoBehaviour {
 				Game.UnlockEpisode(Episode.EPISODE_TWO);
 				MenuLevelManager mlm = Camera.main.GetComponent<MenuLevelManager>();
 				if((bool)mlm) {
-					mlm.LoadNewLevel(Game.episodes[(int)Episode.EPISODE_TWO].titleScene, true);
+					mlm.LoadNewLevel(Game.episodes[Episode.EPISODE_TWO].titleScene, true);
 				}
 				break;
 			case WWWResponseCodes.FAIL:

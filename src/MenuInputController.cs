@@ -45,7 +45,7 @@ public class MenuInputController : MonoBehaviour
   {
     lastMousePos = Input.mousePosition;
 
-    if (Game.LAYOUT == GameLayoutType.PHONE)
+    if (Game.LAYOUT == LayoutType.PHONE)
     {
       Camera.main.orthographicSize = MENU_CAMERA_SIZE_PHONE;
     }
@@ -92,7 +92,7 @@ public class MenuInputController : MonoBehaviour
     if (lastMousePos != Input.mousePosition)
     {
       isUsed = true;
-      Game.CurrentUserInteraction = Input.touches.Length > 0 ? UserInteractionType.TOUCH : UserInteractionType.POINTER;
+      Game.CurrentUserInteraction = Input.touches.Length > 0 ? UserInteractionType.TOUCH : UserInteractionType.MOUSE;
       cursorController.Position2D = Camera.main.ScreenToWorldPoint(Input.mousePosition);
     }
     lastMousePos = Input.mousePosition;
@@ -208,7 +208,7 @@ public class MenuInputController : MonoBehaviour
 
     if (isUsed)
     {
-      Game.CurrentUserInteraction = Input.touches.Length > 0 ? UserInteractionType.TOUCH : UserInteractionType.POINTER;
+      Game.CurrentUserInteraction = Input.touches.Length > 0 ? UserInteractionType.TOUCH : UserInteractionType.MOUSE;
     }
 	}
 
@@ -290,10 +290,11 @@ public class MenuInputController : MonoBehaviour
       break;
 
     case "language_select":
-      // Back does nothing here until a language is chosen.
+      // Back does nothing here until a language is chosen; then it leads to the chapters screen
+      // as from credits and help.
       if (Game.HasSelectedALanguage())
       {
-        manager.LoadNewLevel(Game.episodes[Game.GetEpisode(chapter)].chaptersScene);
+        goto case "credits";
       }
       break;
 

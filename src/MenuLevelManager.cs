@@ -73,9 +73,9 @@ public class MenuLevelManager : MonoBehaviour
       curLevel = "language_select";
     }
 
-    // Loads the first screen at once instead of waiting for a fade; prevLevel ends up equal to
-    // curLevel.
-    LoadNewLevel(curLevel);
+    // Loads the first screen at once instead of waiting for a fade (a fade would load it again
+    // when done); prevLevel ends up equal to curLevel.
+    prevLevel = nextLevel = curLevel;
     LoadNewLevelDelayed();
   }
 

@@ -15,6 +15,8 @@ public class NewsReader : ClickableObject {
 		transform.position = new Vector3(-Camera.main.orthographicSize * Camera.main.aspect + 1f * Camera.main.aspect,
 		                                 transform.position.y, transform.position.z);
 		
+		// The address is a setting; the one written above is never used.
+		url = GameSettings.Get(GameSettings.NEWS_URL);
 		WWW www = new WWW(url);
 		yield return www;
 

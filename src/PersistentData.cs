@@ -90,7 +90,7 @@ public class PersistentData
 			int a = System.Convert.ToInt16(c.a * 255);
 			// Stored as "r,g,b,a", e.g. opaque red is "255,0,0,255"; GetColor expects exactly this
 			// format.
-			PlayerPrefs.SetString(objName, r + "," + g + "," + b + "," + a);
+			PlayerPrefs.SetString(objName + "Color", r + "," + g + "," + b + "," + a);
 		}
 	}
 
@@ -140,7 +140,7 @@ public class PersistentData
 	{
 		// A missing key reads as an empty string, so "no color" and "empty string stored" look the
 		// same.
-		return (PlayerPrefs.GetString(objName) != string.Empty);
+		return (PlayerPrefs.GetString(objName + "Color") != string.Empty);
 	}
 
 	/**
@@ -150,7 +150,7 @@ public class PersistentData
 	{
 		// If no color is stored, white is returned.
 		Color c = Color.white;
-		string str = PlayerPrefs.GetString(objName);
+		string str = PlayerPrefs.GetString(objName + "Color");
 		if (str != string.Empty) {
 			string[] channels = str.Split(',');
 			// Each channel is divided back to 0..1, e.g. 128 becomes about 0.502, so a saved and

@@ -16,7 +16,7 @@ public class PhoneScale : MonoBehaviour
 	public void Start () 
 	{
 		// The portrait branch is empty, so no scaling happens on any layout.
-		if (Game.LAYOUT == ScreenLayout.PORTRAIT)
+		if (Game.LAYOUT == LayoutType.PHONE)
 		{
 		}
 	}

@@ -37,7 +37,7 @@ public class PreOrderButton : MonoBehaviour {
 
 	private void Start () {
 		
-		if(Game.episodes[(int)Episode.EPISODE_TWO].unlocked) {
+		if(Game.episodes[Episode.EPISODE_TWO].unlocked) {
 			leftTransform.GetComponent<Renderer>().material = purchasedLeft;
 			middleTransform.GetComponent<Renderer>().material = purchasedMiddle;
 			rightTransform.GetComponent<Renderer>().material = purchasedRight;

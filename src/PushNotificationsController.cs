@@ -12,9 +12,6 @@ public class PushNotificationsController : MonoBehaviour
 	protected const string APP_ID = "YOUR_ONESIGNAL_APP_ID";
 	protected const string GOOGLE_PROJECT_NUMBER = "YOUR_GOOGLE_PROJECT_NUMBER";		// this needs to be changed to the google project number of the new AppID if it is set
 
-	/// <summary>
-	/// Not used by the code shown.
-	/// </summary>
 	protected const string PURCHASED_EP2 = "purchased:ep2";
 	protected const string TRUE_STRING = "true";
 	protected const string FALSE_STRING = "false";
@@ -45,6 +42,7 @@ public class PushNotificationsController : MonoBehaviour
 	/// <param name="value">Value.</param>
 	public static void SendTag(string key, string value)
 	{
+		OneSignal.SendTag(key, value);
 	}
 
 	/// <summary>
@@ -53,6 +51,8 @@ public class PushNotificationsController : MonoBehaviour
 	/// <param name="key">Key.</param>
 	public static void SendTag(string key)
 	{
+		// A tag without a value is sent as set.
+		SendTag(key, TRUE_STRING);
 	}
 
 	/// <summary>
@@ -60,6 +60,7 @@ public class PushNotificationsController : MonoBehaviour
 	/// </summary>
 	public static void SendPurchaseStatus(bool hasPurchased)
 	{
+		SendTag(PURCHASED_EP2, hasPurchased ? TRUE_STRING : FALSE_STRING);
 	}
 
 	/// <summary>
@@ -68,6 +69,7 @@ public class PushNotificationsController : MonoBehaviour
 	/// <param name="key">Key.</param>
 	public static void DeleteTag(string key)
 	{
+		OneSignal.DeleteTag(key);
 	}
 
 	/// <summary>
@@ -98,6 +100,7 @@ public class PushNotificationsController : MonoBehaviour
 	/// <param name="sendAfterSeconds">Send after seconds.</param>
 	public static void PostNotification(string message, double sendAfterSeconds)
 	{
+		OneSignal.PostNotification(message, sendAfterSeconds);
 	}
 
 } // ~ PushNotificationsController end

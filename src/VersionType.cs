@@ -22,4 +22,5 @@ public enum VersionType {
 	CHINESE_IOS,
 	TAIWAINESE_IOS,
 	SE_ASIA,
+	SOLRONIA,
 }
