@@ -37,8 +37,9 @@ public static class Scenes
 		// The Game object comes first: MenuLevelManager's Start reads the language that Game's Start brings back.
 		GameObject game = new GameObject("Game", typeof(Game));
 		ConsoleController console = game.AddComponent<ConsoleController>();
-		console.highlightingPrefab = Host.MakePrefab(Box("highlight", null, 0, 0, 1, 1, false));
-		console.highlightingPrefab.AddComponent<ConsoleObjectHighlight>();
+		GameObject highlight = Box("highlight", null, 0, 0, 1, 1, false);
+		highlight.AddComponent<ConsoleObjectHighlight>();
+		console.highlightingPrefab = Host.MakePrefab(highlight);
 
 		GameObject camera = Camera("camera", null);
 		camera.AddComponent<MenuLevelManager>();
@@ -91,16 +92,22 @@ public static class Scenes
 		Parser(level.transform, 0);
 		Label("chapters", level.transform, 0, 16).AddComponent<StaticTextRetriever>();
 
-		GameObject card = Host.MakePrefab(new GameObject("chapter_card"));
+		// Prefabs are made once their children are in place (MakePrefab takes the tree it is given).
+		GameObject card = new GameObject("chapter_card");
 		Box("image", card.transform, 0, 4, 8, 6, false);
 		Box("card", card.transform, 0, 0, 12, 1, false).GetComponent<Renderer>().enabled = false;
 		Label("title", card.transform, 0, 8);
 		Label("description", card.transform, 0, -2);
+		Host.MakePrefab(card);
 
-		GameObject episodeCard = Host.MakePrefab(new GameObject("episode_card"));
+		GameObject episodeCard = new GameObject("episode_card");
 		Label("title", episodeCard.transform, 0, 8);
 		Label("description", episodeCard.transform, 0, -2);
-		Button<ClickableEpisodeSelect>("button_episode_card", episodeCard.transform, 0, -8, null).gameObject.AddComponent<ConsoleButton>();
+		// In front of the selector's collider (as the chapter buttons are), so a click reaches it.
+		ClickableEpisodeSelect episodeButton = Button<ClickableEpisodeSelect>("button_episode_card", episodeCard.transform, 0, -8, null);
+		episodeButton.transform.localPosition = new Vector3(0, -8, -1);
+		episodeButton.gameObject.AddComponent<ConsoleButton>();
+		Host.MakePrefab(episodeCard);
 
 		ChapterSelector selector = Box("chapter_selector", level.transform, 0, 0, 70, 30, true).AddComponent<ChapterSelector>();
 		selector.episode = Episode.EPISODE_ONE;
@@ -113,7 +120,7 @@ public static class Scenes
 
 	private static GameObject ChapterButton(string name, Type clickable, float x)
 	{
-		GameObject button = Host.MakePrefab(Box(name, null, 0, -8, 5, 2, true));
+		GameObject button = Box(name, null, 0, -8, 5, 2, true);
 		button.transform.localPosition = new Vector3(x, -8, -1);
 		button.AddComponent(clickable);
 		button.AddComponent<ConsoleButton>();
@@ -121,15 +128,16 @@ public static class Scenes
 		{
 			button.GetComponent<ClickableGenericButton>().onClickedCallback = () => UnityEngine.Camera.main.GetComponent<MenuLevelManager>().LoadNewLevel(Game.GAME_ROOT_SCENE_NAME, false);
 		}
-		return button;
+		return Host.MakePrefab(button);
 	}
 
 	private static void Help()
 	{
 		GameObject level = new GameObject("level");
-		GameObject icon = Host.MakePrefab(new GameObject("help_icon"));
+		GameObject icon = new GameObject("help_icon");
 		Box("image", icon.transform, 0, 4, 8, 6, false);
 		Label("description", icon.transform, 0, -2);
+		Host.MakePrefab(icon);
 		Box("help_selector", level.transform, 0, 0, 70, 30, true).AddComponent<HelpSelector>().iconPrefab = icon;
 	}
 
@@ -154,13 +162,13 @@ public static class Scenes
 		ButtonsController buttons = new GameObject("buttons").AddComponent<ButtonsController>();
 		buttons.transform.parent = camera.transform;
 		buttons.transform.localPosition = new Vector3(-30, -17, 5);
-		GameObject item = Host.MakePrefab(Box("item", null, 0, 0, 3, 3, true));
+		GameObject item = Box("item", null, 0, 0, 3, 3, true);
 		Box("gfx", item.transform, 0, 0, 1, 1, false);
 		Animation itemAnimation = item.AddComponent<Animation>();
 		Clip(itemAnimation, "Inventory_item_wave", 0.5f);
 		Clip(itemAnimation, "Inventory_item_timemachine_pulsate", 0.5f);
 		item.AddComponent<InventoryItem>();
-		buttons.itemPrefab = item;
+		buttons.itemPrefab = Host.MakePrefab(item);
 
 		new GameObject("cursor", typeof(MeshRenderer), typeof(CursorController)).GetComponent<Renderer>().sharedMaterial = new Material();
 		levels.heroPrefab = Host.MakePrefab(Hero());
@@ -201,13 +209,13 @@ public static class Scenes
 		Transform dialogBox = Child("dialogBoxContainer", dialog.transform).transform;
 		Box("background", dialogBox, 0, 10, 60, 10, false);
 		Label("dialogbox", dialogBox, 0, 12);
-		Button<ClickableObject>("next", dialogBox, 25, 8, null);
+		Button<ClickableGenericButton>("next", dialogBox, 25, 8, null).onClickedCallback = () => dialog.GetComponent<DialogController>().Next();
 		Box("npc", dialogBox, 25, 12, 4, 4, false);
 		Box("joe", dialogBox, -25, 12, 4, 4, false);
 		Transform monologBox = Child("monologBoxContainer", dialog.transform).transform;
 		Box("background", monologBox, 0, 10, 60, 10, false);
 		Label("monologbox", monologBox, 0, 12);
-		Button<ClickableObject>("next", monologBox, 25, 8, null);
+		Button<ClickableGenericButton>("next", monologBox, 25, 8, null).onClickedCallback = () => dialog.GetComponent<DialogController>().Next();
 		Label("actionbox", dialog.transform, 30, -12);
 		Child("text_split_marker", camera).transform.localPosition = new Vector3(-30, 0, 0);
 		dialog.AddComponent<DialogController>();
