@@ -106,7 +106,7 @@ public static class Scenes
 		// In front of the selector's collider (as the chapter buttons are), so a click reaches it.
 		ClickableEpisodeSelect episodeButton = Button<ClickableEpisodeSelect>("button_episode_card", episodeCard.transform, 0, -8, null);
 		episodeButton.transform.localPosition = new Vector3(0, -8, -1);
-		episodeButton.gameObject.AddComponent<ConsoleButton>();
+		// No ConsoleButton here: ChapterSelector adds the one it follows; a second would be what the stick finds.
 		Host.MakePrefab(episodeCard);
 
 		ChapterSelector selector = Box("chapter_selector", level.transform, 0, 0, 70, 30, true).AddComponent<ChapterSelector>();

@@ -30,6 +30,8 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == parentTr || (p != null && p.IsChildOf(this))) return;
+			// A child put under a prefab asset becomes part of the asset, not a live object of the scene.
+			if (p != null && p.go.isAsset && !go.isAsset) Engine.MakeAsset(go);
 			Vector3 pos = position, scl = lossyScale;
 			Quaternion rot = rotation;
 			if (parentTr != null)
