@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,8 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
+		// The scripts read numbers in the current culture; the test data writes them with a dot.
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		dataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataFolder);
 		Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", dataFolder);
