@@ -11,7 +11,7 @@ using Xunit;
 public class CommandTests : GameTest
 {
 	// Clips in src/Resources standing in for music and a longer sound.
-	private const string THEME = "piano_note_A-tsa";
+	private const string THEME = "theme";
 	private const string VOICE = "voice.en.chapter1.note.00";
 	private const string COMMENT = "newcam/camera/dialog/commentBoxContainer/commentbox";
 
