@@ -3,7 +3,6 @@
 // each is registered with the host by name and built when the game loads it.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -32,7 +31,7 @@ public static class Scenes
 
 	// ---------------------------------------------------------------- boot and menus
 
-	public static void Boot()
+	private static void Boot()
 	{
 		// The Game object comes first: MenuLevelManager's Start reads the language that Game's Start brings back.
 		GameObject game = new GameObject("Game", typeof(Game));

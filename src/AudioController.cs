@@ -7,13 +7,6 @@ using UnityEngine;
 /// </summary>
 public class AudioController : MonoBehaviour
 {
-	private AudioSource source;
-
-	void Awake()
-	{
-		source = GetComponent<AudioSource>();
-	}
-
 	/// <summary>
 	/// isLoading means the object is only set up as the level loads, not shown by a script: a
 	/// looping sound (an ambience) starts, a one-shot sound is left silent, since it belongs to the
@@ -21,15 +14,12 @@ public class AudioController : MonoBehaviour
 	/// </summary>
 	public void Play(bool isLoading)
 	{
+		AudioSource source = GetComponent<AudioSource>();
+
 		if (!source)
 		{
-			source = GetComponent<AudioSource>();
-
-			if (!source)
-			{
-				Debug.LogWarning("(" + GetType() + ") - No AudioSource on " + name);
-				return;
-			}
+			Debug.LogWarning("(" + GetType() + ") - No AudioSource on " + name);
+			return;
 		}
 
 		if ((isLoading && !source.loop) || (source.loop && source.isPlaying))
@@ -42,6 +32,8 @@ public class AudioController : MonoBehaviour
 
 	public void Stop()
 	{
+		AudioSource source = GetComponent<AudioSource>();
+
 		if (source)
 		{
 			source.Stop();

@@ -19,14 +19,6 @@ public class ClickableDoor : ClickableWalkTo
 	}
 
 	/// <summary>
-	/// Going out he keeps facing the door he walked to.
-	/// </summary>
-	protected override HeroController.Direction InteractDirection
-	{
-		get { return HeroController.Direction.Indifferent; }
-	}
-
-	/// <summary>
 	/// Runs the door's action; with no inventory item used on it, the hero then goes through.
 	/// </summary>
 	public override void DoAction()

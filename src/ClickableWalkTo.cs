@@ -45,7 +45,7 @@ public class ClickableWalkTo : ClickableObject
 	/// </summary>
 	public float walkToPoint = 0f;
 
-	protected HeroController hero;
+	private HeroController hero;
 	private bool hasArrived;
 
 	public float GetWalkToPoint()
@@ -91,17 +91,9 @@ public class ClickableWalkTo : ClickableObject
 		return true;
 	}
 
-	/// <summary>
-	/// Where the hero faces for the interaction.
-	/// </summary>
-	protected virtual HeroController.Direction InteractDirection
-	{
-		get { return direction; }
-	}
-
 	private void Arrived()
 	{
 		hasArrived = true;
-		hero.Interact(interactionType, InteractDirection, DoComment);
+		hero.Interact(interactionType, direction, DoComment);
 	}
 }

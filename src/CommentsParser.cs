@@ -40,7 +40,6 @@ public class CommentsParser : MonoBehaviour
 	private int lastTextLength = 1;
 	private int textId = 0;
 	private string dialogOrMonologName = string.Empty;
-	private string loadedName = null;
 
 	public void Awake()
 	{
@@ -102,7 +101,6 @@ public class CommentsParser : MonoBehaviour
 
 	public string GetDisplayName(string obj)
 	{
-		EnsureLoaded();
 		string displayName;
 		return names.TryGetValue(obj, out displayName) ? displayName : string.Empty;
 	}
@@ -114,7 +112,6 @@ public class CommentsParser : MonoBehaviour
 	/// </summary>
 	public string GetText(string obj, string item, int index)
 	{
-		EnsureLoaded();
 		List<string> list;
 		texts.TryGetValue(Key(obj, item), out list);
 		int count = list == null ? 0 : list.Count;
@@ -147,7 +144,6 @@ public class CommentsParser : MonoBehaviour
 
 	public string GetAction(string obj, string item)
 	{
-		EnsureLoaded();
 		string action;
 		return actions.TryGetValue(Key(obj, item), out action) ? action : string.Empty;
 	}
@@ -177,20 +173,8 @@ public class CommentsParser : MonoBehaviour
 		return (item == null || item == NO_ITEM || item == string.Empty) ? obj : obj + "+" + item;
 	}
 
-	/// <summary>
-	/// Loads again when dataName was set after Awake.
-	/// </summary>
-	private void EnsureLoaded()
-	{
-		if (loadedName != dataName)
-		{
-			Load();
-		}
-	}
-
 	private void Load()
 	{
-		loadedName = dataName;
 		names.Clear();
 		texts.Clear();
 		actions.Clear();

@@ -2,15 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// A menu button the console controller can move its highlight to. It sits on the same object as the ClickableObject it
-/// clicks. It registers itself when it starts, unless its owner has registered or unregistered it before (as
-/// ChapterSelectorButtonPC does with the buttons it hides); the last wish counts, also when the controller comes later.
+/// clicks. It registers itself when it starts, unless its owner has unregistered it before (as ChapterSelectorButtonPC
+/// does with the buttons it hides); the last wish counts, also when the controller comes later.
 /// </summary>
 public class ConsoleButton : MonoBehaviour
 {
 	private const float HIGHLIGHT_Z_POS = 1.5f;
 
-	private bool isRegistered = false;
-	private bool isRegistrationSet = false;
+	private bool isRegistered = true;
 	private ConsoleObjectHighlight highlight;
 
 	/// <summary>
@@ -27,11 +26,6 @@ public class ConsoleButton : MonoBehaviour
 
 	private void Start()
 	{
-		if (!isRegistrationSet)
-		{
-			isRegistered = true;
-		}
-
 		ApplyRegistration();
 	}
 
@@ -45,14 +39,12 @@ public class ConsoleButton : MonoBehaviour
 
 	public void RegisterToController()
 	{
-		isRegistrationSet = true;
 		isRegistered = true;
 		ApplyRegistration();
 	}
 
 	public void UnregisterToController()
 	{
-		isRegistrationSet = true;
 		isRegistered = false;
 		ApplyRegistration();
 	}
@@ -85,15 +77,7 @@ public class ConsoleButton : MonoBehaviour
 			highlight = highlightObject.GetComponent<ConsoleObjectHighlight>();
 			highlightObject.transform.parent = transform;
 			highlightObject.transform.position = (Vector3)Position + new Vector3(0, 0, HIGHLIGHT_Z_POS);
-
-			if (highlight)
-			{
-				highlight.Show(true);
-			}
-			else
-			{
-				Destroy(highlightObject);
-			}
+			highlight.Show(true);
 		}
 		else if (!highlighted && highlight)
 		{
@@ -103,21 +87,10 @@ public class ConsoleButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clicks the button's object the way a mouse click does: through the menu camera's MenuInputController when there
-	/// is one, else straight on its ClickableObject.
+	/// Clicks the button's object the way a mouse click does, through the menu camera's MenuInputController.
 	/// </summary>
 	public void Click()
 	{
-		MenuInputController menuInput = FindObjectOfType<MenuInputController>();
-		ClickableObject clickable = GetComponent<ClickableObject>();
-
-		if (menuInput)
-		{
-			menuInput.ConsoleCallClickCallbacks(Position);
-		}
-		else if (clickable)
-		{
-			clickable.Select();
-		}
+		FindObjectOfType<MenuInputController>().ConsoleCallClickCallbacks(Position);
 	}
 }

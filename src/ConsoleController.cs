@@ -194,13 +194,6 @@ public class ConsoleController : MonoBehaviour
 
 	public GameObject GetHighlightingPrefab()
 	{
-		// Without a prefab from the scene, a bare highlight (no graphics) stands in, so highlighting still works.
-		if (!highlightingPrefab)
-		{
-			highlightingPrefab = new GameObject("console_highlight", typeof(ConsoleObjectHighlight));
-			highlightingPrefab.transform.parent = transform;
-		}
-
 		return highlightingPrefab;
 	}
 
@@ -332,18 +325,8 @@ public class ConsoleController : MonoBehaviour
 	/// </summary>
 	private void ClickSelectedObject()
 	{
-		InputController input = FindObjectOfType<InputController>();
-
 		HasClickedSelectedObject = true;
-
-		if (input && Camera.main)
-		{
-			input.ConsoleCallClickCallbacks(Camera.main.WorldToScreenPoint(selectedObject.ConsolePosition), false);
-		}
-		else
-		{
-			selectedObject.Select();
-		}
+		FindObjectOfType<InputController>().ConsoleCallClickCallbacks(Camera.main.WorldToScreenPoint(selectedObject.ConsolePosition), false);
 	}
 
 	#endregion

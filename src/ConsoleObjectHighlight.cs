@@ -2,15 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The console highlight of an object or menu button. Show(false) fades it in as highlighted, Show(true) brings it to
-/// full strength as the selected one, and Hide() fades it out and then destroys it. Nothing is changed until the first
-/// Show. On its own object (made from the controller's highlighting prefab) it fades the alpha of its renderers; on an
-/// inventory item's graphic, whose alpha the item fades itself, it grows the graphic a little instead and only this
-/// component goes on Hide.
+/// full strength as the selected one, and Hide() fades it out and then destroys it; the strength is the alpha of its
+/// renderers. Nothing is changed until the first Show, so the one on an inventory item's graphic leaves the item's own
+/// fading alone.
 /// </summary>
 public class ConsoleObjectHighlight : MonoBehaviour
 {
 	private const float HIGHLIGHTED_STRENGTH = 0.5f;
-	private const float ITEM_GROWTH = 0.2f;
 
 	/// <summary>
 	/// Strength change per second; 2 fades fully in or out in half a second.
@@ -21,19 +19,10 @@ public class ConsoleObjectHighlight : MonoBehaviour
 	private float targetStrength = 0f;
 	private bool isShown = false;
 	private bool isHiding = false;
-	private Vector3 origScale;
-	private bool isOnItem;
 
 	public void Show(bool selected)
 	{
-		if (!isShown)
-		{
-			// Read on the first Show, when the highlight already hangs under its object.
-			isShown = true;
-			origScale = transform.localScale;
-			isOnItem = GetComponentInParent<InventoryItem>() != null;
-		}
-
+		isShown = true;
 		isHiding = false;
 		targetStrength = selected ? 1f : HIGHLIGHTED_STRENGTH;
 	}
@@ -46,7 +35,7 @@ public class ConsoleObjectHighlight : MonoBehaviour
 		// Never shown, so there is nothing to fade.
 		if (!isShown)
 		{
-			Remove();
+			Destroy(gameObject);
 		}
 	}
 
@@ -59,37 +48,17 @@ public class ConsoleObjectHighlight : MonoBehaviour
 
 		strength = Mathf.MoveTowards(strength, targetStrength, FadeSpeed * Time.deltaTime);
 
-		if (isOnItem)
+		foreach (Renderer rend in GetComponentsInChildren<Renderer>())
 		{
-			transform.localScale = origScale * (1f + ITEM_GROWTH * strength);
-		}
-		else
-		{
-			foreach (Renderer rend in GetComponentsInChildren<Renderer>())
-			{
-				Material mat = rend.material;
+			Material mat = rend.material;
 
-				if (mat && mat.HasProperty("_Color"))
-				{
-					mat.color = new Color(mat.color.r, mat.color.g, mat.color.b, strength);
-				}
+			if (mat && mat.HasProperty("_Color"))
+			{
+				mat.color = new Color(mat.color.r, mat.color.g, mat.color.b, strength);
 			}
 		}
 
 		if (isHiding && strength <= 0f)
-		{
-			Remove();
-		}
-	}
-
-	private void Remove()
-	{
-		// An inventory item keeps its graphic; a highlight object goes as a whole.
-		if (GetComponentInParent<InventoryItem>() != null)
-		{
-			Destroy(this);
-		}
-		else
 		{
 			Destroy(gameObject);
 		}

@@ -1,32 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's own cursor (the system one is hidden on PC): it follows the mouse, shows the look of
-/// its cursor type on its renderer, and marks clicks with a fading Pointer where it is.
+/// The game's own cursor (the system one is hidden on PC): it follows the mouse, shows its renderer
+/// unless hidden, and marks clicks with a fading Pointer where it is.
 /// </summary>
 public class CursorController : MonoBehaviour
 {
 	public static CursorController Instance { get; private set; }
 
 	/// <summary>
-	/// The texture of each cursor type, by the type's value; HIDDEN needs none.
-	/// </summary>
-	public Texture[] cursorTextures;
-	/// <summary>
-	/// Copied for every click mark; it needs a Renderer and a Pointer. Without it a plain mark is made.
-	/// </summary>
-	public GameObject pointerPrefab;
-	/// <summary>
 	/// The click mark sits this far in front of the cursor, and grows by this much on a double tap.
 	/// </summary>
 	public float pointerZOffset = -1f;
 	public float doubleTapScale = 1.5f;
 
-	private CursorType cursorType = CursorType.NORMAL;
-	/// <summary>
-	/// The look Show brings back after the cursor was hidden.
-	/// </summary>
-	private CursorType shownType = CursorType.NORMAL;
 	private Vector3 lastMousePos;
 	private Vector3 lastCameraPos;
 
@@ -40,7 +27,7 @@ public class CursorController : MonoBehaviour
 	{
 		Instance = this;
 		lastMousePos = Input.mousePosition;
-		SwitchCursor(cursorType);
+		SwitchCursor(CursorType.NORMAL);
 	}
 
 	void OnDestroy()
@@ -70,35 +57,22 @@ public class CursorController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the cursor again with its last look, unless a video is being recorded.
+	/// Shows the cursor again, unless a video is being recorded.
 	/// </summary>
 	public void Show()
 	{
 		if (!Game.VIDEO_RECORDING_BUILD)
 		{
-			SwitchCursor(shownType);
+			SwitchCursor(CursorType.NORMAL);
 		}
 	}
 
 	public void SwitchCursor(CursorType newType)
 	{
-		cursorType = newType;
-		if (newType != CursorType.HIDDEN)
-		{
-			shownType = newType;
-		}
-
 		Renderer ren = GetComponent<Renderer>();
-		if (ren == null)
+		if (ren != null)
 		{
-			return;
-		}
-
-		ren.enabled = newType != CursorType.HIDDEN;
-		int index = (int)newType;
-		if (ren.enabled && cursorTextures != null && index < cursorTextures.Length && cursorTextures[index] != null && ren.sharedMaterial != null)
-		{
-			ren.material.mainTexture = cursorTextures[index];
+			ren.enabled = newType != CursorType.HIDDEN;
 		}
 	}
 
@@ -108,21 +82,11 @@ public class CursorController : MonoBehaviour
 	/// </summary>
 	public void Click(ClickableObject clicked, bool doubleTapped)
 	{
-		Vector3 pos = new Vector3(transform.position.x, transform.position.y, transform.position.z + pointerZOffset);
-		GameObject mark;
-
-		if (pointerPrefab != null)
-		{
-			mark = (GameObject)Instantiate(pointerPrefab, pos, Quaternion.identity);
-		}
-		else
-		{
-			mark = new GameObject("pointer");
-			mark.transform.position = pos;
-			// The Pointer reads its renderer's material when it wakes, so the renderer comes first.
-			mark.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Transparent"));
-			mark.AddComponent<Pointer>();
-		}
+		GameObject mark = new GameObject("pointer");
+		mark.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + pointerZOffset);
+		// The Pointer reads its renderer's material when it wakes, so the renderer comes first.
+		mark.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Transparent"));
+		mark.AddComponent<Pointer>();
 
 		if (doubleTapped)
 		{

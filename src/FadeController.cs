@@ -44,11 +44,6 @@ public class FadeController : MonoBehaviour
 		fadeChangeCallbacks += callback;
 	}
 
-	public void RemoveFadeChangeListener(FadeChange callback)
-	{
-		fadeChangeCallbacks -= callback;
-	}
-
 	void Start()
 	{
 		SetAlpha();

@@ -124,8 +124,6 @@ public class HeroAnimation : MonoBehaviour
 			return;
 
 		anim = GetComponent<Animation>();
-		if (!anim)
-			anim = gameObject.AddComponent<Animation>();
 
 		footsteps = gameObject.AddComponent<AudioSource>();
 		footsteps.playOnAwake = false;

@@ -33,12 +33,6 @@ public class MusicController : MonoBehaviour
 		}
 	}
 
-	void OnDestroy()
-	{
-		tracks.Clear();
-		sounds.Clear();
-	}
-
 	/// <summary>
 	/// Plays a sound at full volume; StopSound stops every sound still playing.
 	/// </summary>

@@ -5,12 +5,12 @@
 public static class SteamCloudController
 {
 	/// <summary>
-	/// Stores the chapter when it is above the stored one. With sync, a higher chapter stored in the cloud
-	/// (from another machine) is brought back into this machine's save.
+	/// Stores the chapter when it is above the stored one. Game always passes sync = false: a higher
+	/// chapter stored in the cloud is not brought back into this machine's save.
 	/// </summary>
 	public static void UnlockChapter(Episode episode, int chapter, bool sync)
 	{
-		string file = ChaptersFile(episode);
+		string file = "chapters_ep" + (int)episode;
 		int stored;
 		int.TryParse(SteamClient.FileRead(file), out stored);
 
@@ -18,20 +18,10 @@ public static class SteamCloudController
 		{
 			SteamClient.FileWrite(file, chapter.ToString());
 		}
-		else if (sync && stored > chapter)
-		{
-			// Game tells this method sync = false, so this does not come back here.
-			Game.UnlockChapter(stored);
-		}
 	}
 
 	public static void UnlockEpisode(Episode episode)
 	{
 		SteamClient.FileWrite("unlocked_ep" + (int)episode, "1");
-	}
-
-	private static string ChaptersFile(Episode episode)
-	{
-		return "chapters_ep" + (int)episode;
 	}
 }

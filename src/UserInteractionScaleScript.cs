@@ -13,8 +13,10 @@ public class UserInteractionScaleScript : MonoBehaviour
 
 	private Vector3 startScale;
 	private bool hasStartScale = false;
-	private bool hasSize = false;
-	private UserInteractionType sizedFor;
+	/// <summary>
+	/// The input type the object is sized for; null until it is first sized.
+	/// </summary>
+	private UserInteractionType? sizedFor = null;
 
 	private void Awake()
 	{
@@ -37,7 +39,7 @@ public class UserInteractionScaleScript : MonoBehaviour
 
 		UserInteractionType current = Game.CurrentUserInteraction;
 
-		if (!force && hasSize && sizedFor == current)
+		if (!force && sizedFor == current)
 		{
 			return;
 		}
@@ -45,7 +47,6 @@ public class UserInteractionScaleScript : MonoBehaviour
 		float scale = Game.IsUsingTouch ? touchScale : (Game.IsUsingConsole ? consoleScale : mouseScale);
 		transform.localScale = startScale * scale;
 		sizedFor = current;
-		hasSize = true;
 	}
 
 	private void StoreStartScale()

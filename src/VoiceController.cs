@@ -83,16 +83,16 @@ public static class VoiceController
 	}
 
 	/// <summary>
-	/// Counts down the delay, starts the voice, and calls back once it has stopped playing.
+	/// Starts the voice after its delay, and calls back once it has stopped playing.
 	/// </summary>
 	public class VoicePlayer : MonoBehaviour
 	{
 		public AudioSource voice;
 		public AudioSource emotion;
+		/// <summary>
+		/// The callback of the voice playing (or waiting for its delay); null when none is due.
+		/// </summary>
 		private Action<bool> done;
-		private float delayLeft;
-		private bool waiting;
-		private bool started;
 
 		public void Begin(AudioClip clip, Vector3 position, bool is3D, float delay, Action<bool> callback, bool loop)
 		{
@@ -102,49 +102,24 @@ public static class VoiceController
 			voice.loop = loop;
 			voice.spatialBlend = is3D ? 1f : 0f;
 			done = callback;
-			delayLeft = delay;
-			waiting = true;
-			if (delay <= 0f)
-			{
-				voice.Play();
-				started = true;
-			}
+			// The source counts as playing during the delay too.
+			voice.PlayDelayed(Mathf.Max(delay, 0f));
 		}
 
 		public void Stop()
 		{
-			waiting = false;
-			started = false;
 			done = null;
 			voice.Stop();
 		}
 
 		private void Update()
 		{
-			if (!waiting)
-			{
-				return;
-			}
-			if (!started)
-			{
-				delayLeft -= Time.deltaTime;
-				if (delayLeft <= 0f)
-				{
-					voice.Play();
-					started = true;
-				}
-			}
-			else if (!voice.isPlaying)
+			if (done != null && !voice.isPlaying)
 			{
 				// Cleared first: the callback (e.g. DialogController.Next) may start the next voice.
-				waiting = false;
-				started = false;
 				Action<bool> callback = done;
 				done = null;
-				if (callback != null)
-				{
-					callback(false);
-				}
+				callback(false);
 			}
 		}
 	}

@@ -44,7 +44,7 @@ public class RewiredInput
 			anyButton |= Input.GetButton("joystick button " + i);
 		}
 
-		DetectedConsoleInput = Stick != Vector2.zero || anyButton || ActionDown;
+		DetectedConsoleInput = Stick != Vector2.zero || anyButton;
 	}
 
 	// Lets callers test the input the way they test engine objects: "if (controller.Rewired && ...)".

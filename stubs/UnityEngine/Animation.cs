@@ -1,22 +1,17 @@
 // Stand-in for the Unity engine's legacy Animation component, AnimationState and AnimationClip. Clips carry only a
 // name and a length the host gives them; playing one moves its time along each frame until it ends, loops or holds.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum QueueMode { CompleteOthers = 0 }
 
 	// A clip: its length in seconds is set by the host (or a loader).
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
-		public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
 	}
 
 	// The playing state of one clip on one Animation.
@@ -31,26 +26,23 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public float weight { get; set; }
 		public bool enabled { get; set; }
-		public int layer { get; set; }
 		internal float fadeTarget, fadeSpeed;		// weight moves to fadeTarget; reaching 0 stops the state
 
 		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 	}
 
 	// Plays clips by name. Play/CrossFade stop the others (CrossFade fades them out), queued clips wait for the rest.
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		List<AnimationState> states = new List<AnimationState>();
-		List<(string name, float fade, PlayMode mode)> queue = new List<(string, float, PlayMode)>();
+		List<(string name, float fade)> queue = new List<(string, float)>();
 
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool playAutomatically { get; set; } = true;
 
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 		public bool isPlaying { get { return states.Exists(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -60,56 +52,41 @@ namespace UnityEngine
 			s.clip = clip;
 		}
 
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s?.clip; }
-		public int GetClipCount() { return states.Count; }
-		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
 		public void Sample() { }
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 
 		// Plays the default clip.
-		public bool Play() { return Play(PlayMode.StopSameLayer); }
-		public bool Play(PlayMode mode)
+		public bool Play()
 		{
 			if (clip == null) return false;
 			if (this[clip.name] == null) AddClip(clip, clip.name);
-			return Play(clip.name, mode);
+			return Play(clip.name);
 		}
 
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-		public bool Play(string animation, PlayMode mode) { return Begin(animation, 0f, mode); }
+		public bool Play(string animation) { return Begin(animation, 0f); }
 
-		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
-		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Begin(animation, fadeLength, mode); }
+		public void CrossFade(string animation, float fadeLength) { Begin(animation, fadeLength); }
 
-		public AnimationState CrossFadeQueued(string animation) { return Queue(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Queue(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return Queue(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Queue(animation, fadeLength, queue, mode); }
-		public AnimationState PlayQueued(string animation) { return Queue(animation, 0f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return Queue(animation, 0f, queue, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Queue(animation, 0f, queue, mode); }
+		// Starts at once when nothing plays or waits, else after the rest (CompleteOthers, the only mode callers use).
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queueMode)
+		{
+			AnimationState s = this[animation];
+			if (s == null) return null;
+			if (!isPlaying && queue.Count == 0) Begin(animation, fadeLength);
+			else queue.Add((animation, fadeLength));
+			return s;
+		}
 
-		// Stops (and rewinds) every clip, or the named one; queued clips are dropped with them.
+		// Stops (and rewinds) every clip; queued clips are dropped with them.
 		public void Stop()
 		{
 			foreach (AnimationState s in states) Halt(s);
 			queue.Clear();
 		}
 
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) Halt(s);
-			queue.RemoveAll(q => q.name == name);
-		}
-
 		static void Halt(AnimationState s) { s.enabled = false; s.time = 0f; s.weight = 0f; s.fadeSpeed = 0f; }
 
 		// Starts a clip (rewinding it unless it is already playing) and stops or fades out the others.
-		bool Begin(string name, float fade, PlayMode mode)
+		bool Begin(string name, float fade)
 		{
 			AnimationState target = this[name];
 			if (target == null)
@@ -119,7 +96,7 @@ namespace UnityEngine
 			}
 			foreach (AnimationState s in states)
 			{
-				if (s == target || !s.enabled || (mode == PlayMode.StopSameLayer && s.layer != target.layer)) continue;
+				if (s == target || !s.enabled) continue;
 				if (fade > 0f && s.weight > 0f) { s.fadeTarget = 0f; s.fadeSpeed = s.weight / fade; }
 				else Halt(s);
 			}
@@ -131,15 +108,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		AnimationState Queue(string name, float fade, QueueMode qmode, PlayMode mode)
-		{
-			AnimationState s = this[name];
-			if (s == null) return null;
-			if (qmode == QueueMode.PlayNow || (!isPlaying && queue.Count == 0)) Begin(name, fade, mode);
-			else queue.Add((name, fade, mode));
-			return s;
-		}
-
 		// Which wrap mode a state ends with: its own, else the component's, else the clip's (Default means Once).
 		WrapMode WrapOf(AnimationState s)
 		{
@@ -148,8 +116,8 @@ namespace UnityEngine
 			return s.clip != null ? s.clip.wrapMode : WrapMode.Once;
 		}
 
-		// Engine message: enabling starts the default clip when playAutomatically is set.
-		void OnEnable() { if (playAutomatically && clip != null) Play(); }
+		// Engine message: enabling starts the default clip (the engine's play automatically).
+		void OnEnable() { if (clip != null) Play(); }
 
 		internal override void EngineUpdate(float deltaTime)
 		{
@@ -186,7 +154,7 @@ namespace UnityEngine
 			{
 				var q = queue[0];
 				queue.RemoveAt(0);
-				Begin(q.name, q.fade, q.mode);
+				Begin(q.name, q.fade);
 			}
 		}
 
@@ -195,7 +163,7 @@ namespace UnityEngine
 		{
 			base.OnCloned();
 			states = states.ConvertAll(s => s.Copy());
-			queue = new List<(string, float, PlayMode)>(queue);
+			queue = new List<(string, float)>(queue);
 		}
 	}
 }

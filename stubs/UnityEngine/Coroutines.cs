@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's coroutine types: Coroutine and the things a coroutine may yield
-// (WaitForSeconds, WaitForEndOfFrame, WaitUntil, CustomYieldInstruction; WWW and AsyncOperation too).
+// (WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction; WWW too).
 // Engine.StepCoroutines resumes them.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,8 +12,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal int waitFrame;
@@ -38,12 +35,5 @@ namespace UnityEngine
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop (internal; Host drives it): the list of live game objects, the life
-// cycle messages found by reflection (any access level, the most derived declaration), coroutines, Invoke, end of
-// frame destruction and Instantiate's deep copy.
+// cycle messages found by reflection (any access level, the most derived declaration), coroutines, end of frame
+// destruction and Instantiate's deep copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,14 +11,11 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal sealed class Invocation { public MonoBehaviour owner; public string method; public float due, rate; }
-
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		internal static SceneData buildScene;
-		internal static bool inEndOfFrame;
+		static bool inEndOfFrame;
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
 		const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -50,7 +47,7 @@ namespace UnityEngine
 				c.live = false;
 				Call(c, "OnDisable");
 				// Coroutines end with the object's deactivation (not with a disabled script).
-				if (!active) StopCoroutines(c as MonoBehaviour, co => true);
+				if (!active) StopCoroutines(c as MonoBehaviour);
 			}
 		}
 
@@ -78,16 +75,16 @@ namespace UnityEngine
 				{
 					if (!c.live || c.started || c.destroyed) continue;
 					c.started = true;
-					if (Call(c, "Start") is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine, "Start");
+					if (Call(c, "Start") is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine);
 				}
 			}
 		}
 
 		// Calls Update, LateUpdate... on every started, enabled component of an active object.
-		internal static void Broadcast(string message, object arg = null)
+		internal static void Broadcast(string message)
 		{
 			foreach (Component c in AllComponents())
-				if (c.live && c.started && !c.destroyed) Call(c, message, arg);
+				if (c.live && c.started && !c.destroyed) Call(c, message);
 		}
 
 		internal static void EngineUpdates(float dt)
@@ -100,26 +97,13 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void RunInvokes()
-		{
-			foreach (Invocation inv in invokes.ToArray())
-			{
-				if (!invokes.Contains(inv) || Time.time < inv.due) continue;
-				if (!inv.owner) { invokes.Remove(inv); continue; }
-				if (inv.rate > 0f) inv.due += inv.rate; else invokes.Remove(inv);
-				MethodInfo m = FindMethod(inv.owner.GetType(), inv.method, false);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
-				else Invoke(m, inv.owner, null);
-			}
-		}
-
 		#endregion
 
 		#region Messages
 
 		// The most derived method of that name (any access level), preferring one that takes an argument when one is
 		// given. Looked up below Component only, so engine members are never taken for messages.
-		internal static MethodInfo FindMethod(Type type, string name, bool withArg)
+		static MethodInfo FindMethod(Type type, string name, bool withArg)
 		{
 			var key = (type, name, withArg);
 			if (methods.TryGetValue(key, out MethodInfo found)) return found;
@@ -137,9 +121,9 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static object Call(Component c, string message, object arg = null, bool withArg = false)
+		static object Call(Component c, string message, object arg = null)
 		{
-			MethodInfo m = FindMethod(c.GetType(), message, withArg || arg != null);
+			MethodInfo m = FindMethod(c.GetType(), message, arg != null);
 			return m == null ? null : Invoke(m, c, arg);
 		}
 
@@ -176,14 +160,14 @@ namespace UnityEngine
 		// Sends a message to every script of the live objects (OnApplicationQuit, OnApplicationFocus...).
 		internal static void SendToAll(string message, object arg = null)
 		{
-			foreach (Component c in AllComponents()) if (c is MonoBehaviour && c.awoken && !c.destroyed) Call(c, message, arg, arg != null);
+			foreach (Component c in AllComponents()) if (c is MonoBehaviour && c.awoken && !c.destroyed) Call(c, message, arg);
 		}
 
 		#endregion
 
 		#region Coroutines
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
@@ -191,17 +175,18 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+			Coroutine co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Resume(co);
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
+		// Ends the coroutines of a script.
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			if (owner is null) return;
-			foreach (Coroutine co in coroutines) if (co.owner == (object)owner && which(co)) co.done = true;
+			foreach (Coroutine co in coroutines) if (co.owner == (object)owner) co.done = true;
 		}
 
 		// Runs the coroutine up to its next yield and records what it waits for.
@@ -241,7 +226,6 @@ namespace UnityEngine
 				case WaitForEndOfFrame _: return endOfFrame && (co.waitFrame < Time.frameCount || !co.waitStartedAtEndOfFrame);
 				case WaitForSeconds _: return !endOfFrame && co.waitFrame < Time.frameCount && Time.time >= co.until;
 				case Coroutine other: return !endOfFrame && other.done;
-				case AsyncOperation op: return !endOfFrame && op.isDone;
 				default: return !endOfFrame && co.waitFrame < Time.frameCount;
 			}
 		}
@@ -309,15 +293,7 @@ namespace UnityEngine
 			if (!destroy) return;
 			if (c.awoken) Call(c, "OnDestroy");
 			c.destroyed = true;
-			Forget(c);
-		}
-
-		// Ends the coroutines and Invokes of a script.
-		static void Forget(Component c)
-		{
-			if (!(c is MonoBehaviour mb)) return;
-			StopCoroutines(mb, co => true);
-			invokes.RemoveAll(i => i.owner == (object)mb);
+			StopCoroutines(c as MonoBehaviour);
 		}
 
 		#endregion
@@ -339,7 +315,7 @@ namespace UnityEngine
 
 		// Instantiate: a deep copy of the game object (children, components and their field values). Fields that point
 		// into the copied hierarchy are pointed at the copies; arrays and lists are copied, not shared.
-		internal static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion? rot, bool worldStays)
+		internal static Object Clone(Object original)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.go;
@@ -351,23 +327,18 @@ namespace UnityEngine
 				return asset;
 			}
 
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			List<GameObject> made = new List<GameObject>();
 			GameObject copy = CopyTree(src, map, made);
 			copy.name = src.name + "(Clone)";
 			foreach (Object o in map.Values) if (o is Component c && !(c is Transform)) RemapFields(c, map);
 			foreach (Object o in map.Values) if (o is Component c) c.OnCloned();
 
-			SceneData scene = parent != null ? parent.root.go.sceneData : (buildScene ?? SceneManager.active);
+			SceneData scene = buildScene ?? SceneManager.active;
 			foreach (GameObject g in made) { g.sceneData = scene; objects.Add(g); }
 			Transform t = copy.tr;
-			if (parent != null)
-			{
-				t.parentTr = parent;
-				parent.children.Add(t);
-			}
-			if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-			else if (parent == null || worldStays) { t.position = src.tr.position; t.rotation = src.tr.rotation; }
+			t.position = src.tr.position;
+			t.rotation = src.tr.rotation;
 			RefreshTree(copy);
 			return map[original];
 		}
@@ -429,13 +400,6 @@ namespace UnityEngine
 			}
 		}
 
-		sealed class ReferenceComparer : IEqualityComparer<Object>
-		{
-			public static readonly ReferenceComparer Instance = new ReferenceComparer();
-			public bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
-			public int GetHashCode(Object o) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); }
-		}
-
 		#endregion
 
 		// Turns a live object (with its children) into an asset: out of every scene, no more life cycle.
@@ -448,7 +412,7 @@ namespace UnityEngine
 			{
 				g.isAsset = true;
 				g.sceneData = null;
-				foreach (Component c in g.components) { Forget(c); c.awoken = c.started = c.live = false; }
+				foreach (Component c in g.components) { StopCoroutines(c as MonoBehaviour); c.awoken = c.started = c.live = false; }
 			}
 			objects.RemoveAll(g => g.isAsset);
 		}

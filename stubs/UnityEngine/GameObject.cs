@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal SceneData sceneData;
 		string tagName = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null) { }
 
 		public GameObject(string name, params Type[] components)
@@ -35,7 +34,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
-		public bool CompareTag(string t) { return tagName == t; }
 		public Scene scene { get { return new Scene(transform.root.gameObject.sceneData); } }
 
 		public bool activeSelf { get { return active; } }
@@ -57,8 +55,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(Transform)) return tr;
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			components.Add(c);
@@ -76,49 +73,39 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-		// By class name (the short name, or the full one).
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				for (Type t = c.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-					if (t.Name == type || t.FullName == type) return c;
-			return null;
-		}
-
-		public Component[] GetComponents(Type type) { return Cast<Component>(Collect(type, false, false, false)); }
-		public T[] GetComponents<T>() { return Cast<T>(Collect(typeof(T), false, false, false)); }
-
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			List<Component> all = Collect(type, true, includeInactive, false);
-			return all.Count > 0 ? all[0] : null;
-		}
-
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Cast<Component>(Collect(type, true, includeInactive, false)); }
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(Collect(typeof(T), true, includeInactive, false)); }
-
-		public Component GetComponentInParent(Type type)
-		{
-			List<Component> all = Collect(type, false, true, true);
-			return all.Count > 0 ? all[0] : null;
-		}
-
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public T[] GetComponentsInParent<T>() { return Cast<T>(Collect(typeof(T), false, true, true)); }
-
-		// Components of the type on this object, then (depth first) its children or its parents.
-		List<Component> Collect(Type type, bool children, bool includeInactive, bool parents)
+		public T[] GetComponents<T>()
 		{
 			List<Component> found = new List<Component>();
-			if (children) CollectDown(this, type, includeInactive, found);
-			else if (parents) for (Transform t = tr; t != null; t = t.parent) AddOfType(t.gameObject, type, found);
-			else AddOfType(this, type, found);
+			AddOfType(this, typeof(T), found);
+			return Cast<T>(found);
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			T[] all = GetComponentsInChildren<T>();
+			return all.Length > 0 ? all[0] : default(T);
+		}
+
+		public Component[] GetComponentsInChildren(Type type) { return Cast<Component>(InChildren(type, false)); }
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(InChildren(typeof(T), includeInactive)); }
+
+		// The first component of the type on this object or on its nearest parent that has one.
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = tr; t != null; t = t.parent)
+			{
+				Component c = t.gameObject.GetComponent(typeof(T));
+				if (c != null) return (T)(object)c;
+			}
+			return default(T);
+		}
+
+		// Components of the type on this object, then (depth first) on its children.
+		List<Component> InChildren(Type type, bool includeInactive)
+		{
+			List<Component> found = new List<Component>();
+			CollectDown(this, type, includeInactive, found);
 			return found;
 		}
 
@@ -126,7 +113,7 @@ namespace UnityEngine
 		{
 			if (!includeInactive && !go.activeInHierarchy) return;
 			AddOfType(go, type, found);
-			foreach (Transform child in go.tr.children.ToArray()) CollectDown(child.gameObject, type, includeInactive, found);
+			foreach (Transform child in go.tr.children) CollectDown(child.gameObject, type, includeInactive, found);
 		}
 
 		static void AddOfType(GameObject go, Type type, List<Component> found)
@@ -145,23 +132,17 @@ namespace UnityEngine
 
 		#region Messages
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		// Both log an error when no script had the method, as the engine does by default.
+		public void SendMessage(string methodName, object value)
 		{
-			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			if (!Engine.Send(this, methodName, value)) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		public void BroadcastMessage(string methodName)
 		{
 			bool any = false;
-			foreach (Transform t in GetComponentsInChildren<Transform>()) any |= Engine.Send(t.gameObject, methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+			foreach (Transform t in GetComponentsInChildren<Transform>()) any |= Engine.Send(t.gameObject, methodName, null);
+			if (!any) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		#endregion

@@ -16,7 +16,6 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.objects.ToArray()) if (go.tr.parent == null && !go.destroyed) Engine.DestroyNow(go);
 			Engine.objects.Clear();
 			Engine.coroutines.Clear();
-			Engine.invokes.Clear();
 			Engine.pendingDestroy.Clear();
 			Engine.buildScene = null;
 			SceneManager.Reset();
@@ -30,7 +29,7 @@ namespace UnityEngine
 		// OnEnable run once the whole scene is built. A name with nothing registered loads an empty scene.
 		public static void RegisterScene(string name, Action build) { SceneManager.registered[name] = build; }
 
-		// One frame: pending scene loads, Start, FixedUpdate (fixed steps), Update, Invoke, coroutines, LateUpdate,
+		// One frame: pending scene loads, Start, FixedUpdate (fixed steps), Update, coroutines, LateUpdate,
 		// engine updates (animation, audio, particles), end-of-frame coroutines, then the end-of-frame destroys.
 		public static void Frame(float dt = 1f / 60f)
 		{
@@ -45,14 +44,12 @@ namespace UnityEngine
 			for (int steps = 0; Time.fixedAccumulator >= Time.fixedDeltaTime && steps < 20; steps++)
 			{
 				Time.fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				Engine.Broadcast("FixedUpdate");
 			}
 			Time.deltaTime = frameDelta;
 
 			Engine.Broadcast("Update");
-			Engine.RunInvokes();
 			Engine.StepCoroutines(false);
 			Engine.Broadcast("LateUpdate");
 			Engine.EngineUpdates(Time.deltaTime);
@@ -85,15 +82,10 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.held.Add(key); else Input.held.Remove(key); }
 		public static void TypeText(string text) { Input.typed += text; }
-		public static void SetAxis(string name, float value) { Input.axes[name] = value; Input.joystickSeen |= name.StartsWith("joystick", StringComparison.OrdinalIgnoreCase); }
+		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 
-		// A virtual button by name ("Fire1", "Submit"...); a key name such as "joystick button 0" also sets that key.
-		public static void SetButton(string name, bool down)
-		{
-			if (down) Input.buttons.Add(name); else Input.buttons.Remove(name);
-			if (Input.TryKey(name, out KeyCode key)) SetKey(key, down);
-			Input.joystickSeen |= name.StartsWith("joystick", StringComparison.OrdinalIgnoreCase);
-		}
+		// A virtual button by name ("joystick button 0"...).
+		public static void SetButton(string name, bool down) { if (down) Input.buttons.Add(name); else Input.buttons.Remove(name); }
 
 		// The touches of the next frame; Began/Moved become Stationary and Ended/Canceled vanish after one frame.
 		public static void SetTouches(params Touch[] touches) { Input.hostTouches = new System.Collections.Generic.List<Touch>(touches ?? new Touch[0]); }

@@ -59,9 +59,6 @@ namespace UnityEngine
 			Engine.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0f, t)));
 		}
 
-		public static void DestroyImmediate(Object obj) { if (!ReferenceEquals(obj, null)) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-
 		// Moves the object's root into the scene that single scene loads keep.
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -74,16 +71,8 @@ namespace UnityEngine
 
 		#region Instantiate
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null, null, false); }
-		public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent, null, null, false); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Clone(original, parent, null, null, instantiateInWorldSpace); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, position, rotation, true); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, parent, position, rotation, true); }
+		public static Object Instantiate(Object original) { return Engine.Clone(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
 		#endregion
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's ParticleSystem: no particles, only the play/pause/stop state, its time and the
-// emission switch. The emission module is a struct that writes through to its system, as in the engine.
+// emission switch (nothing reads them back). The emission module is a struct that writes through to its system, as in
+// the engine.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,33 +16,20 @@ namespace UnityEngine
 		}
 
 		bool playing, paused, emitting = true;
+		float time;
 
 		public EmissionModule emission { get { return new EmissionModule(this); } }
-		public float time { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public bool isPlaying { get { return playing && !paused; } }
-		public bool isPaused { get { return playing && paused; } }
-		public bool isStopped { get { return !playing; } }
-		public bool isEmitting { get { return isPlaying && emitting; } }
 
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.paused = false; } }
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { if (p.playing) p.paused = true; } }
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = p.paused = false; p.time = 0f; } }
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { }
+		void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.paused = false; } }
+		public void Stop() { foreach (ParticleSystem p in Systems(true)) { p.playing = p.paused = false; p.time = 0f; } }
 
-		// Runs the system ahead by t seconds (from the start when restart), then leaves it paused.
-		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
-		public void Simulate(float t, bool withChildren, bool restart)
+		// Runs the system (and its children when asked) t seconds from the start, then leaves it paused.
+		public void Simulate(float t, bool withChildren)
 		{
 			foreach (ParticleSystem p in Systems(withChildren))
 			{
-				if (restart) p.time = 0f;
-				p.time += t;
+				p.time = t;
 				p.playing = p.paused = true;
 			}
 		}
@@ -51,8 +39,8 @@ namespace UnityEngine
 			return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 		}
 
-		// Engine message: activating the object starts the system when playOnAwake is set.
-		void OnEnable() { if (playOnAwake) Play(false); }
+		// Engine message: activating the object starts the system (the engine's play on awake).
+		void OnEnable() { Play(false); }
 
 		internal override void EngineUpdate(float deltaTime)
 		{

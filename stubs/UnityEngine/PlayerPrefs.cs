@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's PlayerPrefs: a key/value store of ints, floats and strings held in memory. It is
 // read on first use from <Application.persistentDataPath>/PlayerPrefs.txt and Save() writes it back there, one line per
 // key: "<key>\t<i|f|s>\t<value>" with backslash, tab and line breaks escaped.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

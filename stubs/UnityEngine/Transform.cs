@@ -7,8 +7,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform parentTr;
@@ -24,8 +22,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
-		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -51,8 +47,6 @@ namespace UnityEngine
 			}
 			Engine.RefreshTree(go);
 		}
-
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null, true); }
 
 		// Finds a descendant by relative path ("a/b"); a leading '/' looks from the scene roots instead.
 		public Transform Find(string path)
@@ -95,8 +89,6 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
-		public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
-
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 d = p - position, s = lossyScale;
@@ -104,16 +96,6 @@ namespace UnityEngine
 		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? rotation * translation : translation;
-		}
-
-		public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 		#endregion
 	}
