@@ -3,21 +3,33 @@
 // changed is printed:
 //   click:<object>   clicks the object of that name      key:<KeyCode>   presses that key (e.g. key:Escape)
 //   frames:<n>       runs n more frames                  anything else   runs as a game script, e.g. "unlock=3"
+// It starts on the splash, as the game does. A script that unlocks an episode (unlockepisode, fullgameunlockepisode)
+// is not run: an episode is unlocked by its purchase. Once the game quits (Application.Quit) the run ends.
 // Saved games (PlayerPrefs) live in $UNITY_STANDIN_DATA, else ./savedata, so a second run goes on from the first.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Scenes.Start();
+		Scenes.Start(Scenes.SPLASH);
 		Run();
 		List<string> shown = Print(new List<string>());
+		for (int i = 0; i < 20 && SceneManager.GetSceneByName(Scenes.SPLASH).isLoaded; i++)
+		{
+			Run();
+			shown = Print(shown);
+		}
 
 		foreach (string arg in args)
 		{
+			if (Host.QuitRequested)
+			{
+				break;
+			}
 			Console.WriteLine("> " + arg);
 			if (arg.StartsWith("click:"))
 			{
@@ -30,6 +42,10 @@ public static class Program
 			else if (arg.StartsWith("frames:"))
 			{
 				Host.Frames(int.Parse(arg.Substring("frames:".Length)));
+			}
+			else if (arg.ToLower().Contains("unlockepisode"))
+			{
+				Console.WriteLine("not run: an episode is unlocked by its purchase only");
 			}
 			else
 			{

@@ -3,33 +3,60 @@
 // each is registered with the host by name and built when the game loads it.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Scenes
 {
 	public const string BOOT = "game_start";
+	public const string SPLASH = "splash";
 
 	/// <summary>
-	/// Registers every scene and loads the boot scene, as the player does at start.
+	/// Registers every scene and loads the first one: the boot scene, or the splash that the game's first scene is.
 	/// </summary>
-	public static void Start()
+	public static void Start(string first = BOOT)
 	{
 		Host.Reset();
 		Host.SetScreen(1280, 720);
+		Host.RegisterScene(SPLASH, Splash);
 		Host.RegisterScene(BOOT, Boot);
 		Host.RegisterScene("language_select", LanguageSelect);
 		Host.RegisterScene(Game.PC_TITLE_SCENE, Title);
 		Host.RegisterScene(Game.PC_CHAPTERS_SCENE, Chapters);
 		Host.RegisterScene("help", Help);
+		Host.RegisterScene("credits", Credits);
 		Host.RegisterScene(Game.GAME_ROOT_SCENE_NAME, GameRoot);
 		Host.RegisterScene("level_01", LevelOne);
 		Host.RegisterScene("level_02", LevelTwo);
-		SceneManager.LoadScene(BOOT);
+		SceneManager.LoadScene(first);
 		Host.Frames(3);
 	}
 
 	// ---------------------------------------------------------------- boot and menus
+
+	/// <summary>
+	/// The splash: a camera with its fade and the splash images (blank placeholders); ShowSplashImages then loads
+	/// the boot scene.
+	/// </summary>
+	private static void Splash()
+	{
+		GameObject camera = Camera("camera", null);
+		Box("fade", camera.transform, 0, 0, 80, 50, false).AddComponent<FadeController>();
+		GameObject images = Box("splash_images", null, 0, 0, 1, 1, false);
+		ShowSplashImages splash = images.AddComponent<ShowSplashImages>();
+		Type image = typeof(ShowSplashImages).GetNestedType("SplashImages", BindingFlags.NonPublic);
+		string[] names = { "splash_logo_01", "splash_logo_02" };
+		Array shown = Array.CreateInstance(image, names.Length);
+		for (int i = 0; i < names.Length; i++)
+		{
+			object entry = Activator.CreateInstance(image, true);
+			image.GetField("image").SetValue(entry, Resources.Load<Material>(names[i]));
+			image.GetField("displayDuration").SetValue(entry, 1.5f);
+			shown.SetValue(entry, i);
+		}
+		SetField(splash, "imagesToShow", shown);
+	}
 
 	private static void Boot()
 	{
@@ -138,6 +165,12 @@ public static class Scenes
 		Label("description", icon.transform, 0, -2);
 		Host.MakePrefab(icon);
 		Box("help_selector", level.transform, 0, 0, 70, 30, true).AddComponent<HelpSelector>().iconPrefab = icon;
+	}
+
+	private static void Credits()
+	{
+		GameObject level = new GameObject("level");
+		Child("credits_text", level.transform).AddComponent<DisplayText>().textAsset = Resources.Load<TextAsset>("credits");
 	}
 
 	// ---------------------------------------------------------------- the game
@@ -301,6 +334,14 @@ public static class Scenes
 		parser.AddComponent<CommentsParser>().chapterNumber = chapter;
 	}
 
+	/// <summary>
+	/// A scene value of a script's private serialized field, as the scene file would set it.
+	/// </summary>
+	private static void SetField(object script, string field, object value)
+	{
+		script.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(script, value);
+	}
+
 	private static GameObject Child(string name, Transform parent)
 	{
 		GameObject go = new GameObject(name);
@@ -399,7 +440,11 @@ public static class Scenes
 		List<string> lines = new List<string>();
 		MenuLevelManager menu = UnityEngine.Camera.main ? UnityEngine.Camera.main.GetComponent<MenuLevelManager>() : null;
 		LevelManager game = UnityEngine.Camera.main ? UnityEngine.Camera.main.GetComponent<LevelManager>() : null;
-		lines.Add("screen: " + (menu ? menu.GetCurLevel() : game ? Game.GAME_ROOT_SCENE_NAME + " / " + game.GetCurLevel() : "(none)"));
+		lines.Add("screen: " + (menu ? menu.GetCurLevel() : game ? Game.GAME_ROOT_SCENE_NAME + " / " + game.GetCurLevel() : SceneManager.GetSceneByName(SPLASH).isLoaded ? SPLASH : "(none)"));
+		foreach (ShowSplashImages splash in UnityEngine.Object.FindObjectsOfType<ShowSplashImages>())
+		{
+			lines.Add("  splash image: " + splash.GetComponent<Renderer>().sharedMaterial.name);
+		}
 		foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 		{
 			Renderer renderer = text.GetComponent<Renderer>();
@@ -407,6 +452,10 @@ public static class Scenes
 			{
 				lines.Add("  " + text.name + ": " + text.text.Replace("\n", " / "));
 			}
+		}
+		foreach (string label in Host.GuiLabels)
+		{
+			lines.Add("  gui: " + label.Replace("\n", " / "));
 		}
 		return lines;
 	}

@@ -22,6 +22,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Application.quitRequested = false;
+			GUI.labels.Clear();
 			focusSent = false;
 		}
 
@@ -30,7 +31,7 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action build) { SceneManager.registered[name] = build; }
 
 		// One frame: pending scene loads, Start, FixedUpdate (fixed steps), Update, coroutines, LateUpdate,
-		// engine updates (animation, audio, particles), end-of-frame coroutines, then the end-of-frame destroys.
+		// engine updates (animation, audio, particles), OnGUI, end-of-frame coroutines, then the end-of-frame destroys.
 		public static void Frame(float dt = 1f / 60f)
 		{
 			Input.BeginFrame();
@@ -53,6 +54,8 @@ namespace UnityEngine
 			Engine.StepCoroutines(false);
 			Engine.Broadcast("LateUpdate");
 			Engine.EngineUpdates(Time.deltaTime);
+			GUI.labels.Clear();
+			Engine.Broadcast("OnGUI");
 			Engine.StepCoroutines(true);
 			Engine.ProcessDestroys();
 		}
@@ -72,6 +75,9 @@ namespace UnityEngine
 			Engine.MakeAsset(go);
 			return go;
 		}
+
+		// The texts that GUI.Label drew in the last frame's OnGUI calls.
+		public static System.Collections.Generic.List<string> GuiLabels { get { return new System.Collections.Generic.List<string>(GUI.labels); } }
 
 		// Set by Application.Quit.
 		public static bool QuitRequested { get { return Application.quitRequested; } }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's rendering types: Renderer, MeshRenderer, SkinnedMeshRenderer, Material, Shader,
 // Texture, Texture2D, TextMesh, Font, CharacterInfo, Gizmos and GUI. Nothing is drawn; the state callers set and
-// read (materials, colours, texts, glyph advances) is kept.
+// read (materials, colours, texts, glyph advances, the GUI labels of the last frame) is kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -162,9 +162,11 @@ namespace UnityEngine
 		public GUIStyleState normal = new GUIStyleState();
 	}
 
-	// Immediate-mode GUI: nothing is drawn.
+	// Immediate-mode GUI: nothing is drawn; the labels of a frame's OnGUI calls are kept until the next frame's.
 	public static class GUI
 	{
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		internal static readonly List<string> labels = new List<string>();
+
+		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
 	}
 }
