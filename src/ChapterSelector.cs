@@ -591,8 +591,9 @@ public class ChapterSelector : ClickableObject
         string chapterBtnType = string.Empty;
 
         // Outside all-episodes mode, curIdx plus prevChapters converts a card index to a global
-        // chapter index. This ignores the leading episode card that shifts indexes by one.
-        if ((allEpisodes && curIdx == Game.CurrentChapter - 1) || curIdx + (Game.episodes[episode].prevChapters) == Game.CurrentChapter - 1)
+        // chapter index. This ignores the leading episode card that shifts indexes by one. Only a
+        // played game has a continue button.
+        if (Game.HasPlayedBefore && ((allEpisodes && curIdx == Game.CurrentChapter - 1) || curIdx + (Game.episodes[episode].prevChapters) == Game.CurrentChapter - 1))
         {
             chapterBtnType = "button_continue";
         }
@@ -611,7 +612,8 @@ public class ChapterSelector : ClickableObject
             chapterBtnType = "button_episode_card";
         }
 
-        Transform buttonToHighlight = chapters[curIdx].transform.Find(chapterBtnType);
+        // Buttons copied from a prefab are named after it with "(Clone)"; the restart button is renamed.
+        Transform buttonToHighlight = chapters[curIdx].transform.Find(chapterBtnType) ?? chapters[curIdx].transform.Find(chapterBtnType + "(Clone)");
         ConsoleButton consoleButton;
 
         HelperFuncs.Assert(this, buttonToHighlight != null, "Unable to find a button to highlight");

@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Plays the game with a gamepad (UserInteractionType.CONSOLE). Gamepad input switches the game to console mode. In a
 /// level the stick walks the hero, the objects near him highlight themselves and are listed here as selectable, the
-/// one nearest to him is selected, and the action button clicks it through the InputController. In menus the stick
-/// moves one highlight between the registered ConsoleButtons and the action button clicks the highlighted one.
+/// one nearest to him is selected, and the action button clicks it through the InputController; the stick up or down
+/// chooses an item on the inventory bar to use on it. In menus the stick moves one highlight between the registered
+/// ConsoleButtons and the action button clicks the highlighted one. The back button does what Escape does.
 /// Scripts stop the stick from walking the hero with "freezecontroller" until "unfreezecontroller".
 /// Put it on a persistent object that exists before the levels and screens (e.g. the Game object), and give it the
 /// highlighting prefab: an object with a ConsoleObjectHighlight and the renderer to fade.
@@ -15,7 +16,7 @@ public class ConsoleController : MonoBehaviour
 {
 	// How far ahead of the hero the stick sets his destination while it is pushed.
 	private const float WALK_AHEAD = 4f;
-	// Holding the stick moves the menu highlight again after this many seconds.
+	// Holding the stick moves the menu highlight, or the choice on the inventory bar, again after this many seconds.
 	private const float MENU_REPEAT_DELAY = 0.35f;
 	// Menu buttons off to the side of the stick's direction count as this much further away.
 	private const float MENU_SIDE_WEIGHT = 2f;
@@ -33,6 +34,7 @@ public class ConsoleController : MonoBehaviour
 	private ConsoleWalkDirection lastWalkDirection = ConsoleWalkDirection.RIGHT;
 	private bool isWalking = false;
 	private float menuRepeatTimer = 0f;
+	private bool isShowingItems = false;
 
 	private List<ClickableObject> selectableObjects = new List<ClickableObject>();
 	private ClickableObject selectedObject;
@@ -80,6 +82,7 @@ public class ConsoleController : MonoBehaviour
 				// Also the highlights of objects that did not subscribe go; those left would stay, as objects update
 				// their highlight only in console mode.
 				RemoveObjectHighlights();
+				ShowItemHighlights(null);
 
 				OnConsoleModeDeactivated = LiveListeners(OnConsoleModeDeactivated);
 				if (OnConsoleModeDeactivated != null)
@@ -173,6 +176,23 @@ public class ConsoleController : MonoBehaviour
 			return;
 		}
 
+		if (Rewired.BackDown)
+		{
+			// As Escape does, through the loaded screen's or level's input controller.
+			MenuInputController menuInput = FindObjectOfType<MenuInputController>();
+			InputController levelInput = FindObjectOfType<InputController>();
+
+			if (menuInput)
+			{
+				menuInput.DoBack();
+			}
+			else if (levelInput)
+			{
+				levelInput.DoBack();
+			}
+			return;
+		}
+
 		if (Game.IsInMenuMode)
 		{
 			UpdateMenu();
@@ -231,11 +251,13 @@ public class ConsoleController : MonoBehaviour
 		}
 
 		// Walking: pushing the stick takes over from a walk to a clicked object; letting go stops the hero, unless he
-		// is on his way to a clicked object.
-		float stickX = Rewired.Stick.x;
+		// is on his way to a clicked object. Pushed rather up or down, it chooses an inventory item instead.
+		Vector2 stick = Rewired.Stick;
+		float stickX = stick.x;
+		bool isUpOrDown = Mathf.Abs(stick.y) > Mathf.Abs(stickX);
 		walkDirection = ConsoleWalkDirection.STOP;
 
-		if (!IsScriptFrozen && stickX != 0f)
+		if (!IsScriptFrozen && stickX != 0f && !isUpOrDown)
 		{
 			walkDirection = (stickX < 0f) ? ConsoleWalkDirection.LEFT : ConsoleWalkDirection.RIGHT;
 			lastWalkDirection = walkDirection;
@@ -254,6 +276,7 @@ public class ConsoleController : MonoBehaviour
 		}
 
 		UpdateSelection();
+		UpdateInventory(!IsScriptFrozen && isUpOrDown ? stick.y : 0f);
 
 		if (Rewired.ActionDown && selectedObject && !IsScriptFrozen)
 		{
@@ -321,6 +344,58 @@ public class ConsoleController : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The stick down chooses the next item on the inventory bar, up the one before (up from the first chooses none), and
+	/// the item is selected as a click on it does, to be used on the object clicked next; held, the choice moves on as the
+	/// menu highlight does.
+	/// </summary>
+	private void UpdateInventory(float stickY)
+	{
+		ButtonsController bar = FindObjectOfType<ButtonsController>();
+
+		if (!bar)
+		{
+			return;
+		}
+
+		if (stickY == 0f)
+		{
+			menuRepeatTimer = 0f;
+		}
+		else if ((menuRepeatTimer -= Time.deltaTime) <= 0f)
+		{
+			menuRepeatTimer = MENU_REPEAT_DELAY;
+			List<InventoryItem> items = new List<InventoryItem>(bar.GetComponentsInChildren<InventoryItem>());
+			items.RemoveAll(item => item.IsDying());
+			int index = Mathf.Clamp(items.IndexOf(bar.GetSelectedItem()) + ((stickY < 0f) ? 1 : -1), -1, items.Count - 1);
+			bar.Select((index < 0) ? string.Empty : items[index].name);
+		}
+
+		ShowItemHighlights(bar.GetSelectedItem());
+	}
+
+	/// <summary>
+	/// While an item is chosen, its console highlight (InventoryItem.gfxObj) shows it selected and the other items' show
+	/// them highlighted, at half strength; once none is, every item shows at full strength again.
+	/// </summary>
+	private void ShowItemHighlights(InventoryItem chosen)
+	{
+		if (!chosen && !isShowingItems)
+		{
+			return;
+		}
+
+		isShowingItems = chosen;
+
+		foreach (InventoryItem item in FindObjectsOfType<InventoryItem>())
+		{
+			if (item.gfxObj && !item.IsDying())
+			{
+				item.gfxObj.Show(!chosen || item == chosen);
+			}
+		}
+	}
+
+	/// <summary>
 	/// Clicks the selected object as a tap on its screen position would, through the level's InputController.
 	/// </summary>
 	private void ClickSelectedObject()
@@ -372,7 +447,10 @@ public class ConsoleController : MonoBehaviour
 
 		if (!highlightedButton)
 		{
-			HighlightMenuButton(FindMenuButton(Camera.main ? (Vector2)Camera.main.transform.position : Vector2.zero, Vector2.zero));
+			// A chapters screen picks its own button (continue on the current chapter's card), others the one nearest
+			// the screen's centre.
+			ChapterSelector chapters = FindObjectOfType<ChapterSelector>();
+			HighlightMenuButton(chapters ? chapters.GetButtonToHighlight() : FindMenuButton(Camera.main ? (Vector2)Camera.main.transform.position : Vector2.zero, Vector2.zero));
 		}
 
 		Vector2 stick = Rewired.Stick;

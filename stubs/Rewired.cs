@@ -1,7 +1,8 @@
 // Stands in for the gamepad library (Rewired) behind ConsoleController.Rewired, which can't be had here: one player's
 // stick and buttons, read each frame from the engine's joystick input. The host drives it like the other input:
 // Host.SetAxis("Horizontal" / "Vertical", -1..1) for the stick (up is positive) and
-// Host.SetButton("joystick button 0", down) for the action button (buttons 0 to 3 all count as gamepad input).
+// Host.SetButton("joystick button 0", down) for the action button and "joystick button 1" for the back button (buttons 0
+// to 3 all count as gamepad input).
 using UnityEngine;
 
 public class RewiredInput
@@ -9,6 +10,7 @@ public class RewiredInput
 	public const string HORIZONTAL_AXIS = "Horizontal";
 	public const string VERTICAL_AXIS = "Vertical";
 	public const string ACTION_BUTTON = "joystick button 0";
+	public const string BACK_BUTTON = "joystick button 1";
 
 	// A stick nearer the centre than this counts as centred.
 	private const float DEAD_ZONE = 0.3f;
@@ -25,6 +27,11 @@ public class RewiredInput
 	public bool ActionDown { get; private set; }
 
 	/// <summary>
+	/// True on the frame the back button goes down.
+	/// </summary>
+	public bool BackDown { get; private set; }
+
+	/// <summary>
 	/// True on a frame with gamepad input: the stick out of the dead zone or a button held.
 	/// </summary>
 	public bool DetectedConsoleInput { get; private set; }
@@ -37,6 +44,7 @@ public class RewiredInput
 		Vector2 stick = new Vector2(Input.GetAxis(HORIZONTAL_AXIS), Input.GetAxis(VERTICAL_AXIS));
 		Stick = stick.magnitude < DEAD_ZONE ? Vector2.zero : stick;
 		ActionDown = Input.GetButtonDown(ACTION_BUTTON);
+		BackDown = Input.GetButtonDown(BACK_BUTTON);
 
 		bool anyButton = false;
 		for (int i = 0; i < BUTTON_COUNT; i++)

@@ -9,6 +9,7 @@ using Xunit;
 public class ConsoleTests : GameTest
 {
 	private const string ACTION = "joystick button 0";
+	private const string BACK = "joystick button 1";
 	private const string COMMENT = "newcam/camera/dialog/commentBoxContainer/commentbox";
 
 	private static void Press(string button = ACTION)
@@ -44,11 +45,11 @@ public class ConsoleTests : GameTest
 		LetGo();
 	}
 
-	private static void Tilt(float x)
+	private static void Tilt(float x, string axis = "Horizontal")
 	{
-		Host.SetAxis("Horizontal", x);
+		Host.SetAxis(axis, x);
 		Host.Frame();
-		Host.SetAxis("Horizontal", 0f);
+		Host.SetAxis(axis, 0f);
 		Host.RunFor(1f);
 	}
 
@@ -59,6 +60,11 @@ public class ConsoleTests : GameTest
 	{
 		ConsoleObjectHighlight highlight = GameObject.Find(name).GetComponentInChildren<ConsoleObjectHighlight>();
 		return highlight && highlight.GetComponent<Renderer>().material.color.a >= 0.49f;
+	}
+
+	private static float ItemAlpha(string name)
+	{
+		return GameObject.Find("newcam/camera/buttons/" + name + "/gfx").GetComponent<Renderer>().material.color.a;
 	}
 
 	private static int HighlightCount()
@@ -218,6 +224,69 @@ public class ConsoleTests : GameTest
 			groomed |= animation.IsPlaying("idleCombMustache") || animation.IsPlaying("idleCombHair");
 		}
 		Assert.True(groomed);
+	}
+
+	[Fact]
+	public void BackButtonOnTheChaptersScreenOpensTheTitle()
+	{
+		StartGame();
+		Scenes.Click("button_play");
+		Host.RunFor(1.5f);
+		Press(BACK);
+		Host.RunFor(1f);
+		Assert.Equal("pc_chapters", CurrentScreen());
+		Press(BACK);
+		Host.RunFor(1.5f);
+		Assert.Equal("pc_title", CurrentScreen());
+	}
+
+	[Fact]
+	public void BackButtonInALevelSavesTheHeroAndOpensTheMenuAsEscapeDoes()
+	{
+		StartLevel();
+		Press();
+		WalkTo(5f);
+		float x = Game.Hero.transform.position.x;
+		Press(BACK);
+		Host.RunFor(2f);
+		Assert.Equal(Game.PC_CHAPTERS_SCENE, CurrentScreen());
+		Assert.Equal(x, PersistentData.GetFloat(PersistentData.PLAYER_POS), 0.3f);
+	}
+
+	[Fact]
+	public void StickDownChoosesTheSecondItemWhichShowsSelectedAndIsUsedOnTheObject()
+	{
+		StartLevel();
+		ClickableObject.ExecuteCommands("show=inv_coin,inv_key");
+		Host.RunFor(1.2f);
+		Press();
+		WalkTo(1.5f);
+		Tilt(-1f, "Vertical");
+		Tilt(-1f, "Vertical");
+		ButtonsController bar = GameObject.Find("newcam/camera/buttons").GetComponent<ButtonsController>();
+		Assert.Equal("inv_key", bar.GetSelectedItem().name);
+		Assert.Equal(1f, ItemAlpha("inv_key"));
+		Assert.Equal(0.5f, ItemAlpha("inv_coin"));
+
+		Press();
+		Host.RunFor(2f);
+		Assert.Equal("It fits!", Text(COMMENT));
+		Host.RunFor(3f);
+		Assert.True(GameObject.Find("safe_open").GetComponent<Collider>().enabled);
+		Assert.Null(GameObject.Find("inv_key"));
+		Assert.Equal(1f, ItemAlpha("inv_coin"));
+	}
+
+	[Fact]
+	public void ConsoleModeOnAPlayedChaptersScreenHighlightsTheCurrentChaptersContinueButton()
+	{
+		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 3);
+		PlayerPrefs.SetInt(PersistentData.CURRENT_CHAPTER, 2);
+		OpenChapters();
+		Press();
+		Host.RunFor(1f);
+		Assert.True(Lit("button_continue(Clone)"));
+		Assert.Equal(1, HighlightCount());
 	}
 
 	[Fact]
