@@ -188,6 +188,10 @@ public class InventoryItem : ClickableObject {
 			Debug.Log("(" + GetType() + ") - " + name + ".Remove()");
 		}
 		isDying = true;
+		// A console highlight once shown keeps setting the graphic's alpha; the fade-out takes it over.
+		if (objHighlighting) {
+			Destroy(objHighlighting);
+		}
 	}
 	
 	public void Highlight(int repeatCount = -1) {

@@ -64,7 +64,8 @@ public class ConsoleTests : GameTest
 
 	private static float ItemAlpha(string name)
 	{
-		return GameObject.Find("newcam/camera/buttons/" + name + "/gfx").GetComponent<Renderer>().material.color.a;
+		GameObject gfx = GameObject.Find("newcam/camera/buttons/" + name + "/gfx");
+		return gfx ? gfx.GetComponent<Renderer>().material.color.a : 0f;
 	}
 
 	private static int HighlightCount()
@@ -271,9 +272,16 @@ public class ConsoleTests : GameTest
 		Press();
 		Host.RunFor(2f);
 		Assert.Equal("It fits!", Text(COMMENT));
+
+		// The used item fades out (its highlight lets go), the other one is back at full strength.
+		for (int i = 0; i < 300 && ItemAlpha("inv_key") == 1f; i++)
+		{
+			Host.Frame();
+		}
+		Assert.InRange(ItemAlpha("inv_key"), 0.01f, 0.99f);
 		Host.RunFor(3f);
 		Assert.True(GameObject.Find("safe_open").GetComponent<Collider>().enabled);
-		Assert.Null(GameObject.Find("inv_key"));
+		Assert.Equal(0f, ItemAlpha("inv_key"));
 		Assert.Equal(1f, ItemAlpha("inv_coin"));
 	}
 
