@@ -94,8 +94,8 @@ public class ConsoleController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Set by the "freezecontroller" and "unfreezecontroller" commands: while set, the stick does not walk the hero and
-	/// the action button clicks nothing in a level.
+	/// Set by the "freezecontroller" and "unfreezecontroller" commands: while set, the stick does not walk the hero or
+	/// choose an item and the action button clicks nothing in a level.
 	/// </summary>
 	public bool IsScriptFrozen { get; set; }
 
