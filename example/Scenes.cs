@@ -3,6 +3,7 @@
 // each is registered with the host by name and built when the game loads it.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -20,7 +21,14 @@ public static class Scenes
 		Host.RegisterScene(BOOT, Boot);
 		Host.RegisterScene("language_select", LanguageSelect);
 		Host.RegisterScene(Game.PC_TITLE_SCENE, Title);
-		Host.RegisterScene(Game.PC_CHAPTERS_SCENE, Chapters);
+		Host.RegisterScene(Game.PC_CHAPTERS_SCENE, PcChapters);
+		Host.RegisterScene(Game.EPISODES_SCENE, Episodes);
+		foreach (Episode episode in new Episode[] { Episode.EPISODE_ONE, Episode.EPISODE_TWO })
+		{
+			Episode shown = episode;
+			Host.RegisterScene(Game.episodes[episode].titleScene, () => EpisodeTitle(shown));
+			Host.RegisterScene(Game.episodes[episode].chaptersScene, () => Chapters(shown));
+		}
 		Host.RegisterScene("help", Help);
 		Host.RegisterScene(Game.GAME_ROOT_SCENE_NAME, GameRoot);
 		Host.RegisterScene("level_01", LevelOne);
@@ -56,13 +64,7 @@ public static class Scenes
 		List<Game.LanguageInfo> languages = Game.GetAllLanguages();
 		for (int i = 0; i < languages.Count; i++)
 		{
-			GameLanguage language = languages[i].language;
-			ClickableGenericButton button = Button<ClickableGenericButton>(languages[i].name.ToLower(), level.transform, -15 + 30 * (i / 8), 8 - 3 * (i % 8), languages[i].name);
-			button.onClickedCallback = () =>
-			{
-				Game.SetSelectedLanguage(language);
-				UnityEngine.Camera.main.GetComponent<MenuLevelManager>().LoadNewLevel(Game.PC_TITLE_SCENE);
-			};
+			MenuButton<ClickableLanguageSelect>(languages[i].name.ToLower(), level.transform, -15 + 30 * (i / 8), 8 - 3 * (i % 8), languages[i].name).language = languages[i].language;
 		}
 	}
 
@@ -71,24 +73,65 @@ public static class Scenes
 		GameObject level = new GameObject("level");
 		Parser(level.transform, 0);
 		Label("title", level.transform, 0, 14).GetComponent<TextMesh>().text = "The Adventure";
-		Caption(Button<ClickableObject>("button_play", level.transform, 0, 6, null), "new_game");
-		Caption(Button<ClickableObject>("button_help", level.transform, 0, 2, null), "help");
+		Caption(MenuButton<ClickableObject>("button_play", level.transform, 0, 6, null), "new_game");
+		Caption(MenuButton<ClickableObject>("button_help", level.transform, 0, 2, null), "help");
 
 		// The continue button stays only once a game was started; it opens the game root where it was left.
-		ClickableGenericButton resume = Button<ClickableGenericButton>("button_continue", level.transform, 0, 10, null);
-		Caption(resume, "continue");
-		resume.gameObject.AddComponent<MenuContinueButtonScript>();
-		resume.onClickedCallback = () => UnityEngine.Camera.main.GetComponent<MenuLevelManager>().LoadNewLevel(Game.GAME_ROOT_SCENE_NAME, false);
+		Caption(MenuButton<MenuContinueButtonScript>("button_continue", level.transform, 0, 10, null), "continue");
 
 		GameObject news = Box("news", level.transform, 0, -12, 1, 1, false);
 		news.AddComponent<TextMesh>();
 		news.AddComponent<NewsReader>();
 	}
 
-	private static void Chapters()
+	/// <summary>
+	/// The PC chapters screen: the list of chapter buttons. Each entry is a chapter button (number and title on it),
+	/// then its line and circle and its start and continue buttons, which show once the chapter button is clicked.
+	/// </summary>
+	private static void PcChapters()
 	{
 		GameObject level = new GameObject("level");
 		Parser(level.transform, 0);
+		Label("chapters", level.transform, 0, 16).AddComponent<StaticTextRetriever>();
+
+		GameObject entry = new GameObject("chapter");
+		entry.transform.localPosition = new Vector3(0, 12, 0);
+		ChapterSelectorButtonPC chapter = entry.AddComponent<ChapterSelectorButtonPC>();
+		GameObject button = Box("button", entry.transform, -19, 0, 12, 2, true);
+		button.AddComponent<ClickableGenericButton>();
+		button.AddComponent<ConsoleButton>();
+		Set(chapter, "button", button.GetComponent<ClickableGenericButton>());
+		Set(chapter, "levelNumberTM", Label("number", entry.transform, -24, 0).GetComponent<TextMesh>());
+		Set(chapter, "chapterTitleTM", Label("title", entry.transform, -18, 0).GetComponent<TextMesh>());
+		GameObject line = Box("line", entry.transform, -9, 0, 6, 0.2f, false);
+		line.transform.localScale = new Vector3(0, 1, 1);
+		Set(chapter, "line", line.transform);
+		Set(chapter, "circle", Box("circle", entry.transform, -4, 0, 2, 2, false).transform);
+		Set(chapter, "startButton", MenuButton<ClickableStartChapter>("button_start", entry.transform, 2, 0, null));
+		Set(chapter, "continueButton", MenuButton<MenuContinueButtonScript>("button_continue", entry.transform, 11, 0, null));
+		Caption(chapter.StartButton, "new_game");
+		Caption(chapter.ContinueButton, "continue");
+		foreach (string speed in new string[] { "showLineSpeed", "showCircleSpeed", "hideLineSpeed", "hideCircleSpeed" })
+		{
+			Set(chapter, speed, 0.2f);
+		}
+		Set(chapter, "normalButtonMat", new Material { name = "normal" });
+		Set(chapter, "currentButtonMat", new Material { name = "current" });
+		Host.MakePrefab(entry);
+
+		ChapterSelectorPC list = Child("chapter_list", level.transform).AddComponent<ChapterSelectorPC>();
+		list.chapterButtonPrefab = entry;
+		list.spacing = new Vector3(0, -2.5f, 0);
+	}
+
+	/// <summary>
+	/// The chapter cards of an episode. The screen is seen mirrored (ChapterSelector lays its cards out at negative x in
+	/// index order), so the next card lies to the right and a drag to the left brings it in.
+	/// </summary>
+	private static void Chapters(Episode episode)
+	{
+		GameObject level = new GameObject("level");
+		level.transform.localScale = new Vector3(-1, 1, 1);
 		Label("chapters", level.transform, 0, 16).AddComponent<StaticTextRetriever>();
 
 		// Prefabs are made once their children are in place (MakePrefab takes the tree it is given).
@@ -109,12 +152,12 @@ public static class Scenes
 		Host.MakePrefab(episodeCard);
 
 		ChapterSelector selector = Box("chapter_selector", level.transform, 0, 0, 70, 30, true).AddComponent<ChapterSelector>();
-		selector.episode = Episode.EPISODE_ONE;
+		selector.episode = episode;
 		selector.chapterPrefab = card;
 		selector.chapterEpisodePrefab = episodeCard;
 		selector.chapterStartButtonPrefab = ChapterButton("button_start", typeof(ClickableStartChapter), 0);
 		selector.chapterRestartButtonPrefab = ChapterButton("button_restart", typeof(ClickableStartChapter), -3);
-		selector.chapterContinueButtonPrefab = ChapterButton("button_continue", typeof(ClickableGenericButton), -6);
+		selector.chapterContinueButtonPrefab = ChapterButton("button_continue", typeof(MenuContinueButtonScript), -6);
 	}
 
 	private static GameObject ChapterButton(string name, Type clickable, float x)
@@ -123,11 +166,85 @@ public static class Scenes
 		button.transform.localPosition = new Vector3(x, -8, -1);
 		button.AddComponent(clickable);
 		button.AddComponent<ConsoleButton>();
-		if (clickable == typeof(ClickableGenericButton))
-		{
-			button.GetComponent<ClickableGenericButton>().onClickedCallback = () => UnityEngine.Camera.main.GetComponent<MenuLevelManager>().LoadNewLevel(Game.GAME_ROOT_SCENE_NAME, false);
-		}
 		return Host.MakePrefab(button);
+	}
+
+	/// <summary>
+	/// The episodes screen: a card button for each episode, which opens its chapters (its title while it is locked).
+	/// </summary>
+	private static void Episodes()
+	{
+		GameObject level = new GameObject("level");
+		foreach (Episode episode in new Episode[] { Episode.EPISODE_ONE, Episode.EPISODE_TWO })
+		{
+			Game.EpisodeInfo info = Game.episodes[episode];
+			MenuButton<ClickableEpisodeSelect>("episode_" + info.episodeNumber, level.transform, -30 + 20 * info.episodeNumber, 0, info.name).episodeToLoad = episode;
+		}
+	}
+
+	/// <summary>
+	/// An episode's title screen: its name and a button to its chapters. Episode two's (where its locked card leads)
+	/// also holds the pre-order button and the login popup that unlocks the episode.
+	/// </summary>
+	private static void EpisodeTitle(Episode episode)
+	{
+		GameObject level = new GameObject("level");
+		Label("title", level.transform, 0, 14).GetComponent<TextMesh>().text = Game.episodes[episode].name;
+		ClickableEpisodeSelect play = MenuButton<ClickableEpisodeSelect>("button_play", level.transform, 0, 6, null);
+		play.episodeToLoad = episode;
+		Caption(play, "chapters");
+		if (episode == Episode.EPISODE_TWO)
+		{
+			PreOrder(level.transform);
+			Login(level.transform, play);
+		}
+	}
+
+	private static void PreOrder(Transform level)
+	{
+		PreOrderButton preOrder = Child("preorder", level).AddComponent<PreOrderButton>();
+		preOrder.transform.localPosition = new Vector3(0, -6, 0);
+		string[] parts = { "Left", "Middle", "Right" };
+		for (int i = 0; i < parts.Length; i++)
+		{
+			Set(preOrder, parts[i].ToLower() + "Transform", Box(parts[i], preOrder.transform, -3 + 3 * i, 0, 3, 2, false).transform);
+			Set(preOrder, "purchased" + parts[i], new Material { name = "purchased" + parts[i] });
+			Set(preOrder, "unpurchased" + parts[i], new Material { name = "unpurchased" + parts[i] });
+		}
+	}
+
+	/// <summary>
+	/// The login popup: its open button on show, the rest shown once it is opened (the text fields are found by name).
+	/// </summary>
+	private static void Login(Transform level, ClickableObject covered)
+	{
+		LoginController login = Child("login", level).AddComponent<LoginController>();
+		Transform popup = login.transform;
+		Set(login, "openPopupButton", MenuButton<ClickableGenericButton>("button_open_login", popup, 0, 2, "Log in"));
+		string[] fields = { "emailTitle", "emailTextField", "passTitle", "passTextField", "loginButton", "closePopupButton" };
+		string[] names = { "email_title", "email_textfield", "password_title", "password_textfield", "button_login", "button_close_login" };
+		string[] texts = { "E-mail", null, "Password", null, "Log in", "Close" };
+		for (int i = 0; i < fields.Length; i++)
+		{
+			ClickableObject part = i == 1 || i == 3 ? Button<TextField>(names[i], popup, 22, 12 - 3 * i, texts[i])
+				: i < 4 ? Button<ClickableObject>(names[i], popup, 22, 12 - 3 * i, texts[i])
+				: MenuButton<ClickableGenericButton>(names[i], popup, 22, 12 - 3 * i, texts[i]);
+			part.disabled = true;
+			Set(login, fields[i], part);
+		}
+		ClickableObject tint = Box("tint", popup, 22, 4, 20, 24, false).AddComponent<ClickableObject>();
+		tint.disabled = true;
+		Set(login, "tintBackground", tint);
+		GameObject success = Label("login_success", popup, 22, -8);
+		success.GetComponent<TextMesh>().text = "Episode two is unlocked.";
+		Set(login, "successTextMesh", success.GetComponent<TextMesh>());
+		GameObject fail = Label("login_fail", popup, 22, -8);
+		fail.GetComponent<TextMesh>().text = "The login failed.";
+		Set(login, "failTextMesh", fail.GetComponent<TextMesh>());
+		GameObject spinner = Box("login_spinner", popup, 22, -10, 2, 2, false);
+		spinner.GetComponent<Renderer>().enabled = false;
+		Set(login, "loginSpinner", spinner.transform);
+		Set(login, "objectsToDeactivateOnOpenPopup", new ClickableObject[] { covered });
 	}
 
 	private static void Help()
@@ -338,6 +455,24 @@ public static class Scenes
 		GameObject go = Box(name, parent, x, y, 8, 2, true);
 		go.AddComponent<TextMesh>().text = text ?? string.Empty;
 		return go.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// A button of a menu screen: with its ConsoleButton, so a gamepad can reach it.
+	/// </summary>
+	private static T MenuButton<T>(string name, Transform parent, float x, float y, string text) where T : ClickableObject
+	{
+		T button = Button<T>(name, parent, x, y, text);
+		button.gameObject.AddComponent<ConsoleButton>();
+		return button;
+	}
+
+	/// <summary>
+	/// Sets a script's private field, as the scene file does before Awake.
+	/// </summary>
+	private static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	/// <summary>

@@ -359,11 +359,16 @@ public class ChapterSelector : ClickableObject
 
     private bool GetChaptersTextFile(out TextAsset chaptersText)
     {
-        // The file is named per language, for example chapters_en. If it is missing, the whole
-        // selector is disabled instead of showing empty cards.
+        // The file is named per language, for example chapters_en; English when the language has
+        // none. If that is missing too, the whole selector is disabled instead of showing empty
+        // cards.
         string textFileName = "chapters_" + Game.GetSelectedLanguageInfo().code;
 
         chaptersText = Resources.Load(textFileName) as TextAsset;
+        if (chaptersText == null)
+        {
+            chaptersText = Resources.Load("chapters_en") as TextAsset;
+        }
         if (chaptersText == null)
         {
             Debug.LogError("Error: Unable to locate the \"" + textFileName + "\" file. (" + GetType() + ")");

@@ -27,9 +27,12 @@ public class HelpSelector : ClickableObject {
 	protected override void Start() {
 		curPos = 0;
 
-		// Resources are cached, as they are never uninstantiated
+		// Resources are cached, as they are never uninstantiated; English when the language has none
 		string fileName = "help_icons_" + Game.GetSelectedLanguageInfo().code;
 		TextAsset file = Resources.Load(fileName) as TextAsset;
+		if(file == null) {
+			file = Resources.Load("help_icons_en") as TextAsset;
+		}
 		if(file == null) {
 			Debug.Log("Error: Unable to locate the \""+fileName+"\" file. ("+GetType()+")");
 			return;

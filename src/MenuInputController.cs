@@ -290,11 +290,10 @@ public class MenuInputController : MonoBehaviour
       break;
 
     case "language_select":
-      // Back does nothing here until a language is chosen; then it leads to the chapters screen
-      // as from credits and help.
+      // Back does nothing here until a language is chosen.
       if (Game.HasSelectedALanguage())
       {
-        goto case "credits";
+        manager.LoadNewLevel(Game.episodes[Game.GetEpisode(chapter)].chaptersScene);
       }
       break;
 
