@@ -115,7 +115,7 @@ public static class Scenes
 		{
 			Set(chapter, speed, 0.2f);
 		}
-		Set(chapter, "normalButtonMat", new Material { name = "normal" });
+		Set(chapter, "normalButtonMat", button.GetComponent<Renderer>().sharedMaterial = new Material { name = "normal" });
 		Set(chapter, "currentButtonMat", new Material { name = "current" });
 		Host.MakePrefab(entry);
 
@@ -131,7 +131,6 @@ public static class Scenes
 	private static void Chapters(Episode episode)
 	{
 		GameObject level = new GameObject("level");
-		level.transform.localScale = new Vector3(-1, 1, 1);
 		Label("chapters", level.transform, 0, 16).AddComponent<StaticTextRetriever>();
 
 		// Prefabs are made once their children are in place (MakePrefab takes the tree it is given).
@@ -158,6 +157,8 @@ public static class Scenes
 		selector.chapterStartButtonPrefab = ChapterButton("button_start", typeof(ClickableStartChapter), 0);
 		selector.chapterRestartButtonPrefab = ChapterButton("button_restart", typeof(ClickableStartChapter), -3);
 		selector.chapterContinueButtonPrefab = ChapterButton("button_continue", typeof(MenuContinueButtonScript), -6);
+		// Mirrored once its children are in place (as a scene file has it): a child put under it later keeps its world scale.
+		level.transform.localScale = new Vector3(-1, 1, 1);
 	}
 
 	private static GameObject ChapterButton(string name, Type clickable, float x)

@@ -67,16 +67,14 @@ public class ConsoleTests : GameTest
 	}
 
 	/// <summary>
-	/// The chapters screen, seen mirrored as in the original game (its cards lie at negative x in index order).
+	/// Episode one's chapter cards.
 	/// </summary>
 	private void OpenChapters()
 	{
 		StartGame();
-		Scenes.Click("button_play");
+		ClickableObject.ExecuteCommands("level=ep1_chapters");
 		Host.RunFor(1.5f);
-		Assert.Equal("pc_chapters", CurrentScreen());
-		GameObject.Find("level").transform.localScale = new Vector3(-1, 1, 1);
-		Host.Frame();
+		Assert.Equal("ep1_chapters", CurrentScreen());
 	}
 
 	[Fact]
@@ -256,7 +254,7 @@ public class ConsoleTests : GameTest
 		OpenChapters();
 		Press();
 		Host.RunFor(1f);
-		Assert.Equal("pc_chapters", CurrentScreen());
+		Assert.Equal("ep1_chapters", CurrentScreen());
 		Press();
 		Host.RunFor(3f);
 		Assert.Equal("level_01", Camera.main.GetComponent<LevelManager>().GetCurLevel());
@@ -265,9 +263,11 @@ public class ConsoleTests : GameTest
 	[Fact]
 	public void ChapterButtonRegistersOnlyTheButtonsItShows()
 	{
-		// A chapter button of the PC chapter list on the title screen (which has no console buttons of its own):
+		// A chapter button of the PC chapter list on the help screen (which has no console buttons of its own):
 		// the chapter button in the middle, its start button left and its continue button right.
 		StartGame();
+		Scenes.Click("button_help");
+		Host.RunFor(1.5f);
 		GameObject root = new GameObject("chapter_pc");
 		root.SetActive(false);
 		GameObject chapter = Scenes.Box("chapter", root.transform, 0, -16, 4, 2, true);

@@ -15,19 +15,38 @@ public class MenuTests : GameTest
 	private readonly StringWriter output = new StringWriter();
 
 	[Fact]
-	public void FirstStartOpensTheLanguageScreenThenTheTitleOnceChosen()
+	public void FirstStartOpensTheLanguageScreenThenTheTitleOnceChosenAndTheChaptersInEnglish()
 	{
 		StartGame(languageChosen: false);
 		Assert.Equal("language_select", CurrentScreen());
 
-		Scenes.Click("english");
+		Scenes.Click("german");
 		Host.RunFor(1.5f);
 		Assert.Equal("pc_title", CurrentScreen());
-		Assert.Equal("ENGLISH", PlayerPrefs.GetString(PersistentData.LANGUAGE));
+		Assert.Equal("GERMAN", PlayerPrefs.GetString(PersistentData.LANGUAGE));
+
+		// German has no chapters file of its own.
+		Scenes.Click("button_play");
+		Host.RunFor(1.5f);
+		Assert.Equal("The Note", Text("chapter_1/title"));
+	}
+
+	[Fact]
+	public void PadLeavesTheTitleByItsButtons()
+	{
+		StartGame();
+		for (int i = 0; i < 2; i++)
+		{
+			Host.SetButton("joystick button 0", true);
+			Host.Frame();
+			Host.SetButton("joystick button 0", false);
+			Host.RunFor(1f);
+		}
+		Assert.NotEqual("pc_title", CurrentScreen());
 	}
 
 	[Theory]
-	[InlineData(true, "pc_chapters")]
+	[InlineData(true, "ep1_chapters")]
 	[InlineData(false, "language_select")]
 	public void BootOpensTheSavedMenuSceneOnceAndBackLeavesTheLanguageScreenOnlyWithALanguage(bool chosen, string afterBack)
 	{
@@ -73,31 +92,73 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ChapterCardsShowTheUnlockedChaptersAndTheEpisodeTwoCardAndAreRebuiltOnUnlock()
 	{
-		OpenChapters();
+		Open("ep1_chapters");
 		Assert.Equal(new[] { "The Note: button_start(Clone)", "Episode Two: button_episode_card" }, Cards());
 
+		// Rebuilt in German, which has no chapters file of its own.
+		Game.SetSelectedLanguage(GameLanguage.GERMAN);
 		ClickableObject.ExecuteCommands("unlock=3");
 		Host.Frame();
 		Assert.Equal(new[] { "The Note: button_start(Clone)", "The Workshop: button_start(Clone)", "Yesterday: button_start(Clone)", "Episode Two: button_episode_card" }, Cards());
 	}
 
 	[Fact]
-	public void StartingAChapterOpensTheGameRootWithItsLevelAndKeepsTheContinueButton()
+	public void StartingAChapterOfThePcListOpensItsLevelAndTheTitlesContinueGoesOnWhereItWasLeft()
 	{
 		StartGame();
 		Assert.Null(GameObject.Find("button_continue"));
 		OpenChapters();
 		PersistentData.SetState("poster", PersistentData.State.DISABLED);
 
-		Scenes.Click("button_start(Clone)");
+		Scenes.Click("chapter_1/button");
+		Scenes.Click("chapter_1/button_start");
 		Host.RunFor(2f);
 		Assert.Equal("level_01", Camera.main.GetComponent<LevelManager>().GetCurLevel());
 		Assert.Equal(PersistentData.State.DEFAULT, PersistentData.GetState("poster"));
 		Assert.Equal(1, PlayerPrefs.GetInt(PersistentData.CURRENT_CHAPTER));
 		Assert.Equal((int)WarpController.GameTime.PRESENT, PlayerPrefs.GetInt(PersistentData.GAME_TIME));
+		ClickableObject.ExecuteCommands("level=level_02");
+		Host.RunFor(2f);
 
 		StartGame();
-		Assert.NotNull(GameObject.Find("button_continue"));
+		Scenes.Click("button_continue");
+		Host.RunFor(2f);
+		Assert.Equal("level_02", Camera.main.GetComponent<LevelManager>().GetCurLevel());
+	}
+
+	[Theory]
+	[InlineData(0, "chapter_1 chapter_2 chapter_3 chapter_credits")]
+	[InlineData(1, "chapter_1 chapter_2 chapter_3 chapter_4 chapter_5 chapter_6 chapter_credits")]
+	public void PcChapterListShowsTheUnlockedChaptersAndEpisodeTwosOnlyWhileItIsUnlocked(int episodeTwo, string entries)
+	{
+		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 3);
+		PlayerPrefs.SetInt(PersistentData.EPISODE_TWO_UNLOCKED, episodeTwo);
+		OpenChapters();
+		Assert.Equal(entries, string.Join(" ", GameObject.Find("chapter_list").transform.Cast<Transform>().Select(c => c.name)));
+	}
+
+	[Fact]
+	public void PcChapterListShowsTheClickedChaptersButtonsOnlyAndItsCreditsEntryOpensCredits()
+	{
+		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 2);
+		PlayerPrefs.SetInt(PersistentData.CURRENT_CHAPTER, 2);
+		PlayerPrefs.SetInt("gameStarted", 1);
+		OpenChapters();
+		Func<string, string> shown = chapter => string.Join(" ", new[] { "button_start", "button_continue", "line" }
+			.Where(part => GameObject.Find(chapter + "/" + part).GetComponent<Renderer>().enabled && GameObject.Find(chapter + "/" + part).transform.localScale.x > 0));
+		Assert.Equal(new[] { "normal", "current" }, new[] { 1, 2 }.Select(n => GameObject.Find("chapter_" + n + "/button").GetComponent<Renderer>().sharedMaterial.name.Split(' ')[0]));
+
+		Scenes.Click("chapter_2/button");
+		Host.RunFor(1f);
+		Assert.Equal("button_start button_continue line", shown("chapter_2"));
+		Scenes.Click("chapter_1/button");
+		Host.RunFor(1f);
+		Assert.Equal("button_start line", shown("chapter_1"));
+		Assert.Equal(string.Empty, shown("chapter_2"));
+
+		Scenes.Click("chapter_credits/button");
+		Host.RunFor(1.5f);
+		Assert.Equal("credits", CurrentScreen());
 	}
 
 	[Fact]
@@ -106,7 +167,8 @@ public class MenuTests : GameTest
 		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 3);
 		PlayerPrefs.SetInt(PersistentData.CURRENT_CHAPTER, 3);
 		PlayerPrefs.SetInt(PersistentData.GAME_TIME, (int)WarpController.GameTime.PRESENT);
-		OpenChapters();
+		PlayerPrefs.SetInt("gameStarted", 1);
+		Open("ep1_chapters");
 		Assert.Equal("The Note: button_start(Clone)", Cards()[0]);
 		Assert.Equal("Yesterday: button_restart button_continue(Clone)", Cards()[2]);
 
@@ -123,10 +185,13 @@ public class MenuTests : GameTest
 	public void DraggingTheCardsSnapsToTheEpisodeCardThatOpensEpisodeTwo(bool unlocked, string screen)
 	{
 		PlayerPrefs.SetInt(PersistentData.EPISODE_TWO_UNLOCKED, unlocked ? 1 : 0);
-		OpenChapters();
-		Drag(new Vector3(20, 10, 0), -600);
+		Open("ep1_chapters");
 		Transform selector = GameObject.Find("chapter_selector").transform;
-		Assert.Equal(0f, selector.GetChild(selector.childCount - 1).localPosition.x, 1);
+		Transform episodeCard = selector.GetChild(selector.childCount - 1);
+		// Dragged to the left, the next card comes in from the right.
+		Assert.True(episodeCard.position.x > 10f);
+		Drag(new Vector3(20, 10, 0), -600);
+		Assert.Equal(0f, episodeCard.position.x, 1);
 
 		Scenes.Click("button_episode_card");
 		Host.RunFor(1f);
@@ -136,7 +201,9 @@ public class MenuTests : GameTest
 	[Fact]
 	public void HelpShowsItsCardsAndSnapsToOneAfterADrag()
 	{
+		// German has no help cards file of its own.
 		StartGame();
+		Game.SetSelectedLanguage(GameLanguage.GERMAN);
 		Scenes.Click("button_help");
 		Host.RunFor(1.5f);
 		Transform selector = GameObject.Find("help_selector").transform;
@@ -210,18 +277,8 @@ public class MenuTests : GameTest
 	public void PreOrderButtonShowsPurchasedMaterialsOnceEpisodeTwoIsUnlocked(bool unlocked, string materials)
 	{
 		PlayerPrefs.SetInt(PersistentData.EPISODE_TWO_UNLOCKED, unlocked ? 1 : 0);
-		StartGame();
-		GameObject button = Inactive("preorder");
-		PreOrderButton script = button.AddComponent<PreOrderButton>();
-		foreach (string part in new[] { "Left", "Middle", "Right" })
-		{
-			Set(script, part.ToLower() + "Transform", Scenes.Box(part, button.transform, 0, 0, 1, 1, false).transform);
-			Set(script, "purchased" + part, Mat("purchased" + part));
-			Set(script, "unpurchased" + part, Mat("unpurchased" + part));
-		}
-		button.SetActive(true);
-		Host.Frame();
-		foreach (Renderer part in button.GetComponentsInChildren<Renderer>())
+		Open("ep2_title");
+		foreach (Renderer part in GameObject.Find("preorder").GetComponentsInChildren<Renderer>())
 		{
 			Assert.Equal(materials + part.name, part.sharedMaterial.name);
 		}
@@ -289,30 +346,13 @@ public class MenuTests : GameTest
 	[Fact]
 	public void LoginSendsTheTypedEmailAndPasswordAndShowsTheRefusal()
 	{
+		// Episode two's title, where its locked card leads.
 		Environment.SetEnvironmentVariable("LOGIN_URL", StartServer() + "/login?m=");
-		StartGame();
-		GameObject popup = Inactive("login");
-		LoginController login = popup.AddComponent<LoginController>();
-		string[] fields = { "emailTitle", "emailTextField", "passTitle", "passTextField", "tintBackground", "openPopupButton", "loginButton", "closePopupButton" };
-		string[] names = { "email_title", "email_textfield", "pass_title", "password_textfield", "tint", "open", "login_button", "close" };
-		for (int i = 0; i < fields.Length; i++)
-		{
-			GameObject go = Scenes.Box(names[i], popup.transform, 20, 14 - 4 * i, 6, 2, true);
-			go.AddComponent<TextMesh>();
-			Set(login, fields[i], go.AddComponent(i == 1 || i == 3 ? typeof(TextField) : i > 4 ? typeof(ClickableGenericButton) : typeof(ClickableObject)));
-		}
-		foreach (string part in new[] { "successTextMesh", "failTextMesh", "loginSpinner" })
-		{
-			GameObject go = Scenes.Box(part, popup.transform, 0, 0, 1, 1, false);
-			Set(login, part, part == "loginSpinner" ? go.transform : go.AddComponent<TextMesh>());
-		}
-		ClickableObject other = Scenes.Box("other", null, -20, 0, 2, 2, true).AddComponent<ClickableObject>();
-		Set(login, "objectsToDeactivateOnOpenPopup", new[] { other });
-		popup.SetActive(true);
-		Host.Frame();
-		Renderer fail = GameObject.Find("login/failTextMesh").GetComponent<Renderer>();
+		Open("ep2_title");
+		ClickableObject other = GameObject.Find("button_play").GetComponent<ClickableObject>();
+		Renderer fail = GameObject.Find("login/login_fail").GetComponent<Renderer>();
 
-		Scenes.Click("open");
+		Scenes.Click("button_open_login");
 		Assert.True(other.disabled);
 		Scenes.Click("email_textfield");
 		Host.TypeText("Joe@Mail.example");
@@ -320,14 +360,14 @@ public class MenuTests : GameTest
 		Host.TypeText("secret");
 		Host.Frame();
 		Assert.Equal("******", Text("login/password_textfield"));
-		Scenes.Click("login_button");
+		Scenes.Click("button_login");
 		WaitFor(() => fail.enabled);
 
 		Scenes.Click("password_textfield");
 		Host.TypeText("\b\b\b\b\b\b");
 		Host.Frame();
 		Assert.Equal(string.Empty, Text("login/password_textfield"));
-		Scenes.Click("login_button");
+		Scenes.Click("button_login");
 		WaitFor(() => fail.enabled);
 
 		// What reached the stand-in server (it prints each request): email and password of each try.
@@ -344,7 +384,7 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { "joe@mail.example;secret", "joe@mail.example;" }, sent);
 		Assert.False(Game.IsEpisodeUnlocked(Episode.EPISODE_TWO));
 
-		Scenes.Click("close");
+		Scenes.Click("button_close_login");
 		Assert.False(fail.enabled || other.disabled);
 	}
 
@@ -402,6 +442,15 @@ public class MenuTests : GameTest
 		Scenes.Click("button_play");
 		Host.RunFor(1.5f);
 		Assert.Equal("pc_chapters", CurrentScreen());
+	}
+
+	// A screen the title does not lead to in the PC build, opened by the game's own script command.
+	private void Open(string screen)
+	{
+		StartGame();
+		ClickableObject.ExecuteCommands("level=" + screen);
+		Host.RunFor(1.5f);
+		Assert.Equal(screen, CurrentScreen());
 	}
 
 	// The cards of the chapters screen in order: "title: its buttons".
