@@ -77,7 +77,9 @@ public static class Scenes
 		Caption(MenuButton<ClickableObject>("button_help", level.transform, 0, 2, null), "help");
 
 		// The continue button stays only once a game was started; it opens the game root where it was left.
-		Caption(MenuButton<MenuContinueButtonScript>("button_continue", level.transform, 0, 10, null), "continue");
+		ClickableContinueGame resume = MenuButton<ClickableContinueGame>("button_continue", level.transform, 0, 10, null);
+		Caption(resume, "continue");
+		resume.gameObject.AddComponent<MenuContinueButtonScript>();
 
 		GameObject news = Box("news", level.transform, 0, -12, 1, 1, false);
 		news.AddComponent<TextMesh>();
@@ -108,7 +110,7 @@ public static class Scenes
 		Set(chapter, "line", line.transform);
 		Set(chapter, "circle", Box("circle", entry.transform, -4, 0, 2, 2, false).transform);
 		Set(chapter, "startButton", MenuButton<ClickableStartChapter>("button_start", entry.transform, 2, 0, null));
-		Set(chapter, "continueButton", MenuButton<MenuContinueButtonScript>("button_continue", entry.transform, 11, 0, null));
+		Set(chapter, "continueButton", MenuButton<ClickableContinueGame>("button_continue", entry.transform, 11, 0, null));
 		Caption(chapter.StartButton, "new_game");
 		Caption(chapter.ContinueButton, "continue");
 		foreach (string speed in new string[] { "showLineSpeed", "showCircleSpeed", "hideLineSpeed", "hideCircleSpeed" })
@@ -156,7 +158,7 @@ public static class Scenes
 		selector.chapterEpisodePrefab = episodeCard;
 		selector.chapterStartButtonPrefab = ChapterButton("button_start", typeof(ClickableStartChapter), 0);
 		selector.chapterRestartButtonPrefab = ChapterButton("button_restart", typeof(ClickableStartChapter), -3);
-		selector.chapterContinueButtonPrefab = ChapterButton("button_continue", typeof(MenuContinueButtonScript), -6);
+		selector.chapterContinueButtonPrefab = ChapterButton("button_continue", typeof(ClickableContinueGame), -6);
 		// Mirrored once its children are in place (as a scene file has it): a child put under it later keeps its world scale.
 		level.transform.localScale = new Vector3(-1, 1, 1);
 	}

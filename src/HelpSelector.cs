@@ -27,10 +27,11 @@ public class HelpSelector : ClickableObject {
 	protected override void Start() {
 		curPos = 0;
 
-		// Resources are cached, as they are never uninstantiated; English when the language has none
+		// Resources are cached, as they are never uninstantiated
 		string fileName = "help_icons_" + Game.GetSelectedLanguageInfo().code;
 		TextAsset file = Resources.Load(fileName) as TextAsset;
 		if(file == null) {
+			// English when the language has none
 			file = Resources.Load("help_icons_en") as TextAsset;
 		}
 		if(file == null) {

@@ -142,7 +142,6 @@ public class MenuTests : GameTest
 	{
 		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 2);
 		PlayerPrefs.SetInt(PersistentData.CURRENT_CHAPTER, 2);
-		PlayerPrefs.SetInt("gameStarted", 1);
 		OpenChapters();
 		Func<string, string> shown = chapter => string.Join(" ", new[] { "button_start", "button_continue", "line" }
 			.Where(part => GameObject.Find(chapter + "/" + part).GetComponent<Renderer>().enabled && GameObject.Find(chapter + "/" + part).transform.localScale.x > 0));
@@ -167,7 +166,6 @@ public class MenuTests : GameTest
 		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 3);
 		PlayerPrefs.SetInt(PersistentData.CURRENT_CHAPTER, 3);
 		PlayerPrefs.SetInt(PersistentData.GAME_TIME, (int)WarpController.GameTime.PRESENT);
-		PlayerPrefs.SetInt("gameStarted", 1);
 		Open("ep1_chapters");
 		Assert.Equal("The Note: button_start(Clone)", Cards()[0]);
 		Assert.Equal("Yesterday: button_restart button_continue(Clone)", Cards()[2]);
