@@ -31,6 +31,10 @@ public class HelpSelector : ClickableObject {
 		string fileName = "help_icons_" + Game.GetSelectedLanguageInfo().code;
 		TextAsset file = Resources.Load(fileName) as TextAsset;
 		if(file == null) {
+			// English when the language has none
+			file = Resources.Load("help_icons_en") as TextAsset;
+		}
+		if(file == null) {
 			Debug.Log("Error: Unable to locate the \""+fileName+"\" file. ("+GetType()+")");
 			return;
 		}
