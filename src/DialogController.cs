@@ -408,6 +408,9 @@ public class DialogController : MonoBehaviour
       else
       {
         ActivateSimple();
+        // A restored comment runs out and closes as a new one does (SetDialogMessage's reset
+        // sets this flag).
+        shouldDoActionOnMessageGone = true;
         Next(true);
       }
     }

@@ -222,10 +222,13 @@ public class HeroAnimation : MonoBehaviour
 
 	/// <summary>
 	/// Plays a clip by name with the given wrap mode (Default keeps the clip's own) over the current
-	/// type; the callback runs when it ends. Not saved.
+	/// type; the callback runs when it ends. Not saved, and not played over a scripted clip, which
+	/// stays until the type changes.
 	/// </summary>
 	public void Play(string clipName, WrapMode wrapMode, HeroController.HeroDone callback)
 	{
+		if (isSingleClipSaved)
+			return;
 		PlaySingleClip(clipName, CROSS_FADE, wrapMode, callback);
 	}
 

@@ -205,6 +205,22 @@ public class CommentTests : GameTest
 	}
 
 	[Fact]
+	public void ACommentLeftWithEscapeComesBackOnContinueThenClosesAndIsNotSavedAgain()
+	{
+		StartLevel();
+		ClickAndWait("poster");
+		Scenes.Key(KeyCode.Escape);
+		Host.RunFor(2f);
+
+		Scenes.Click("button_continue(Clone)");
+		Host.RunFor(1.5f);
+		Assert.Equal("A faded circus poster.", Shown(COMMENT));
+		Host.RunFor(4f);
+		Assert.Null(Shown(COMMENT));
+		Assert.Equal(string.Empty, PersistentData.GetString(PersistentData.DIALOG_CONTROLLER_MESSAGE_OBJ));
+	}
+
+	[Fact]
 	public void DraggingOverAnObjectOrItemNamesItForAFewSeconds()
 	{
 		StartLevel();

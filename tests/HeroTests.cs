@@ -326,6 +326,20 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void AScriptedPoseStaysOverTheIdleGroomingAndIsSavedForTheReload()
+	{
+		StartLevel();
+		ClickableObject.ExecuteCommands("playheroanim=joeTalk,0.2");
+		Host.RunFor(25f);
+		Assert.True(Playing("joeTalk"));
+
+		Leave();
+		Assert.Equal("joeTalk", PersistentData.GetString(PersistentData.HERO_LAST_ANIMATION));
+		Return();
+		Assert.True(Playing("joeTalk"));
+	}
+
+	[Fact]
 	public void QuietHeroGroomsAfterAWhileUnlessSick()
 	{
 		StartLevel();
