@@ -27,7 +27,9 @@ public static class EncryptionAES
 	}
 
 	/// <summary>
-	/// Throws a CryptographicException when the text was not made by Encrypt with the same key.
+	/// Gives back what Encrypt was given. Only the padding is checked: another key or a change near the
+	/// end mostly throws a CryptographicException, while a change elsewhere, such as to the first byte
+	/// (the IV), gives wrong text and no exception.
 	/// </summary>
 	public static string Decrypt(string message)
 	{

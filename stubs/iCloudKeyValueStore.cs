@@ -1,6 +1,7 @@
-// Stands in for the iCloud key-value store, which can't be had here. Values set are held in memory;
-// Synchronize() writes them all to a file of "key=value" lines: $ICLOUD_STANDIN_FILE, else icloud_kvs.txt
-// under Application.persistentDataPath. The file is read on first use (and again if that path changes).
+// Stands in for the iCloud key-value store, which can't be had here. Each value set is written at once, with
+// the others, to a file of "key=value" lines: $ICLOUD_STANDIN_FILE, else icloud_kvs.txt under
+// Application.persistentDataPath; Synchronize() writes it too and prints it. The file is read on first use
+// (and again if that path changes).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,9 +59,15 @@ public static class iCloudKeyValueStore
 	public static void SetInt(string key, int value)
 	{
 		Values[key] = value.ToString();
+		Write();
 	}
 
 	public static void Synchronize()
+	{
+		Console.WriteLine("[icloud] synchronized: " + string.Join(", ", Write()));
+	}
+
+	private static List<string> Write()
 	{
 		List<string> lines = new List<string>();
 		foreach (KeyValuePair<string, string> pair in Values)
@@ -69,6 +76,6 @@ public static class iCloudKeyValueStore
 		}
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(loadedFrom)));
 		File.WriteAllLines(loadedFrom, lines);
-		Console.WriteLine("[icloud] synchronized: " + string.Join(", ", lines));
+		return lines;
 	}
 }
