@@ -182,10 +182,12 @@ public static class Scenes
 		{
 			Clip(animation, clip, 1f).wrapMode = WrapMode.Loop;
 		}
-		foreach (string clip in new string[] { "joePickupLow", "joePickupMedium", "joeInteractMedium", "joeLookMedium" })
+		foreach (string clip in new string[] { "joePickupLow", "joePickupMedium", "joeInteractMedium", "joeLookMedium", "idleCombHair", "idleCombMustache" })
 		{
 			Clip(animation, clip, 0.5f);
 		}
+		// The hero's own material, which setherotexture changes and the levels' tinters tint.
+		Box("body", hero.transform, 0, 4, 3, 8, false).GetComponent<Renderer>().sharedMaterial = Resources.Load<Material>("joeTextureMap");
 		hero.AddComponent<HeroAnimation>();
 		HeroController controller = hero.AddComponent<HeroController>();
 		controller.walkSpeed = 0.3f;
@@ -252,16 +254,49 @@ public static class Scenes
 		timer.AddComponent<TriggerTimer>().time = 10f;
 	}
 
+	/// <summary>
+	/// The level root with its parser, the footsteps and ambience of each time, a tinter of the hero for each
+	/// time (warm in the past, cold in the future, darker to the left), the spawn point and the doors' parent.
+	/// </summary>
 	private static GameObject Level(int chapter)
 	{
 		GameObject level = new GameObject("level", typeof(LevelParameters), typeof(LevelAmbience));
 		Parser(level.transform, chapter);
+		LevelParameters parameters = level.GetComponent<LevelParameters>();
+		parameters.footstepPast = Resources.Load<AudioClip>("footsteps_past");
+		parameters.footstepFuture = Resources.Load<AudioClip>("footsteps_future");
+		LevelAmbience ambience = level.GetComponent<LevelAmbience>();
+		ambience.ambiencePast = Resources.Load<AudioClip>("ambience_past");
+		ambience.ambienceFuture = Resources.Load<AudioClip>("ambience_future");
+		Tinter(level.transform, Layers.PAST, new Color(1f, 0.85f, 0.6f), new Color(0.7f, 0.55f, 0.4f));
+		Tinter(level.transform, Layers.FUTURE, new Color(0.75f, 0.85f, 1f), new Color(0.45f, 0.55f, 0.75f));
 		GameObject spawn = new GameObject("spawn", typeof(SpawnPoint));
 		spawn.tag = "SPAWN_POINT";
 		spawn.transform.parent = level.transform;
 		spawn.transform.position = new Vector3(0, 30, 0);
 		new GameObject("doors").transform.parent = level.transform;
 		return level;
+	}
+
+	/// <summary>
+	/// A HeroTinter of that time's layer on the hero's material, with the markers "<time>_right" (x 30) and
+	/// "<time>_left" (x -30); its serialized fields are set before it wakes, as a scene file gives them.
+	/// </summary>
+	private static void Tinter(Transform level, Layers time, Color right, Color left)
+	{
+		string name = time.ToString().ToLower();
+		GameObject go = Child("tinter_" + name, level);
+		go.layer = (int)time;
+		go.SetActive(false);
+		HeroTinter tinter = go.AddComponent<HeroTinter>();
+		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(HeroTinter).GetField("materialsToDim", flags).SetValue(tinter, new List<Material> { Resources.Load<Material>("joeTextureMap") });
+		typeof(HeroTinter).GetField("markers", flags).SetValue(tinter, new List<HeroTinter.Marker>
+		{
+			new HeroTinter.Marker { name = name + "_right", color = right, xPosition = 30 },
+			new HeroTinter.Marker { name = name + "_left", color = left, xPosition = -30 },
+		});
+		go.SetActive(true);
 	}
 
 	private static T Thing<T>(string name, Transform level, float x, float y, Layers layer) where T : ClickableObject
