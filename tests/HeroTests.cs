@@ -343,9 +343,6 @@ public class HeroTests : GameTest
 	public void QuietHeroGroomsAfterAWhileUnlessSick()
 	{
 		StartLevel();
-		Animation clips = Hero.GetComponent<Animation>();
-		clips.AddClip(new AnimationClip { name = "idleCombMustache", length = 1f }, "idleCombMustache");
-		clips.AddClip(new AnimationClip { name = "idleCombHair", length = 1f }, "idleCombHair");
 		Func<bool> grooming = () => Playing("idleCombMustache") || Playing("idleCombHair");
 
 		// The first grooming comes 5 to 20 s after the hero's start, about 2 s before StartLevel ends.
