@@ -205,6 +205,23 @@ public class CommentTests : GameTest
 	}
 
 	[Fact]
+	public void ACommentLeftWithEscapeComesBackOnContinueThenClosesAndIsNotSavedAgain()
+	{
+		StartLevel();
+		ClickAndWait("poster");
+		Scenes.Key(KeyCode.Escape);
+		Host.RunFor(2f);
+
+		Scenes.Click("chapter_1/button");
+		Scenes.Click("chapter_1/button_continue");
+		Host.RunFor(1.5f);
+		Assert.Equal("A faded circus poster.", Shown(COMMENT));
+		Host.RunFor(4f);
+		Assert.Null(Shown(COMMENT));
+		Assert.Equal(string.Empty, PersistentData.GetString(PersistentData.DIALOG_CONTROLLER_MESSAGE_OBJ));
+	}
+
+	[Fact]
 	public void DraggingOverAnObjectOrItemNamesItForAFewSeconds()
 	{
 		StartLevel();

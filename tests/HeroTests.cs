@@ -326,12 +326,23 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
+	public void AScriptedPoseStaysOverTheIdleGroomingAndIsSavedForTheReload()
+	{
+		StartLevel();
+		ClickableObject.ExecuteCommands("playheroanim=joeTalk,0.2");
+		Host.RunFor(25f);
+		Assert.True(Playing("joeTalk"));
+
+		Leave();
+		Assert.Equal("joeTalk", PersistentData.GetString(PersistentData.HERO_LAST_ANIMATION));
+		Return();
+		Assert.True(Playing("joeTalk"));
+	}
+
+	[Fact]
 	public void QuietHeroGroomsAfterAWhileUnlessSick()
 	{
 		StartLevel();
-		Animation clips = Hero.GetComponent<Animation>();
-		clips.AddClip(new AnimationClip { name = "idleCombMustache", length = 1f }, "idleCombMustache");
-		clips.AddClip(new AnimationClip { name = "idleCombHair", length = 1f }, "idleCombHair");
 		Func<bool> grooming = () => Playing("idleCombMustache") || Playing("idleCombHair");
 
 		// The first grooming comes 5 to 20 s after the hero's start, about 2 s before StartLevel ends.
