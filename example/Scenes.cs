@@ -362,13 +362,13 @@ public static class Scenes
 		Transform dialogBox = Child("dialogBoxContainer", dialog.transform).transform;
 		Box("background", dialogBox, 0, 10, 60, 10, false);
 		Label("dialogbox", dialogBox, 0, 12);
-		Button<ClickableGenericButton>("next", dialogBox, 25, 8, null).onClickedCallback = () => dialog.GetComponent<DialogController>().Next();
+		Button<ClickableGenericButton>("next", dialogBox, 25, 8, null);
 		Box("npc", dialogBox, 25, 12, 4, 4, false);
 		Box("joe", dialogBox, -25, 12, 4, 4, false);
 		Transform monologBox = Child("monologBoxContainer", dialog.transform).transform;
 		Box("background", monologBox, 0, 10, 60, 10, false);
 		Label("monologbox", monologBox, 0, 12);
-		Button<ClickableGenericButton>("next", monologBox, 25, 8, null).onClickedCallback = () => dialog.GetComponent<DialogController>().Next();
+		Button<ClickableGenericButton>("next", monologBox, 25, 8, null);
 		Label("actionbox", dialog.transform, 30, -12);
 		Child("text_split_marker", camera).transform.localPosition = new Vector3(-30, 0, 0);
 		dialog.AddComponent<DialogController>();

@@ -9,7 +9,15 @@ public class ClickableContinueGame : ClickableGenericButton
 	public override bool Select()
 	{
 		base.Select();
+		LoadGame();
+		return true;
+	}
 
+	/// <summary>
+	/// Loads the game root on its own, which starts from the saved chapter, level and time.
+	/// </summary>
+	public static void LoadGame()
+	{
 		MenuLevelManager manager = Camera.main.GetComponent<MenuLevelManager>();
 		if (manager)
 		{
@@ -17,9 +25,7 @@ public class ClickableContinueGame : ClickableGenericButton
 		}
 		else
 		{
-			Debug.LogError("Error: Missing MenuLevelManager. (" + GetType() + ")");
+			Debug.LogError("Error: Missing MenuLevelManager. (" + typeof(ClickableContinueGame) + ")");
 		}
-
-		return true;
 	}
 }

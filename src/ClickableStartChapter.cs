@@ -29,16 +29,7 @@ public class ClickableStartChapter : ClickableObject
 		PersistentData.SetInt("gameStarted", 1);
 		PersistentData.Save();
 
-		MenuLevelManager manager = Camera.main.GetComponent<MenuLevelManager>();
-		if (manager)
-		{
-			manager.LoadNewLevel(Game.GAME_ROOT_SCENE_NAME, false);
-		}
-		else
-		{
-			Debug.LogError("Error: Missing MenuLevelManager. (" + GetType() + ")");
-		}
-
+		ClickableContinueGame.LoadGame();
 		return true;
 	}
 }

@@ -281,6 +281,7 @@ public class DialogController : MonoBehaviour
   {
     containerDialog.SetActive(true);
     nextButton = GameObject.Find("newcam/camera/dialog/dialogBoxContainer/next");
+    ListenToNextButton();
     messageType = MessageType.DIALOG;
 
     // The first line of a dialogue holds the faces as "npc;player"; a missing semicolon throws
@@ -304,7 +305,25 @@ public class DialogController : MonoBehaviour
   {
     containerMonolog.SetActive(true);
     nextButton = GameObject.Find("newcam/camera/dialog/monologBoxContainer/next");
+    ListenToNextButton();
     messageType = MessageType.MONOLOG;
+  }
+
+  /// <summary>
+  /// A click on the shown box's next button turns the page.
+  /// </summary>
+  private void ListenToNextButton()
+  {
+    ClickableGenericButton button = nextButton ? nextButton.GetComponent<ClickableGenericButton>() : null;
+    if (button)
+    {
+      button.onClickedCallback = OnNextClicked;
+    }
+  }
+
+  private void OnNextClicked()
+  {
+    Next();
   }
 
   private void ActivateSimple()
