@@ -62,7 +62,7 @@ public static class Scenes
 			image.GetField("displayDuration").SetValue(entry, 1.5f);
 			shown.SetValue(entry, i);
 		}
-		SetField(splash, "imagesToShow", shown);
+		Set(splash, "imagesToShow", shown);
 	}
 
 	private static void Boot()
@@ -441,9 +441,8 @@ public static class Scenes
 		go.layer = (int)time;
 		go.SetActive(false);
 		HeroTinter tinter = go.AddComponent<HeroTinter>();
-		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-		typeof(HeroTinter).GetField("materialsToDim", flags).SetValue(tinter, new List<Material> { Resources.Load<Material>("joeTextureMap") });
-		typeof(HeroTinter).GetField("markers", flags).SetValue(tinter, new List<HeroTinter.Marker>
+		Set(tinter, "materialsToDim", new List<Material> { Resources.Load<Material>("joeTextureMap") });
+		Set(tinter, "markers", new List<HeroTinter.Marker>
 		{
 			new HeroTinter.Marker { name = name + "_right", color = right, xPosition = 30 },
 			new HeroTinter.Marker { name = name + "_left", color = left, xPosition = -30 },
@@ -486,14 +485,6 @@ public static class Scenes
 		parser.tag = "COMMENT_PARSER";
 		parser.transform.parent = level;
 		parser.AddComponent<CommentsParser>().chapterNumber = chapter;
-	}
-
-	/// <summary>
-	/// A scene value of a script's private serialized field, as the scene file would set it.
-	/// </summary>
-	private static void SetField(object script, string field, object value)
-	{
-		script.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(script, value);
 	}
 
 	private static GameObject Child(string name, Transform parent)
