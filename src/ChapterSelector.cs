@@ -364,11 +364,7 @@ public class ChapterSelector : ClickableObject
         // cards.
         string textFileName = "chapters_" + Game.GetSelectedLanguageInfo().code;
 
-        chaptersText = Resources.Load(textFileName) as TextAsset;
-        if (chaptersText == null)
-        {
-            chaptersText = Resources.Load("chapters_en") as TextAsset;
-        }
+        chaptersText = CommentsParser.LoadLocalized("chapters");
         if (chaptersText == null)
         {
             Debug.LogError("Error: Unable to locate the \"" + textFileName + "\" file. (" + GetType() + ")");

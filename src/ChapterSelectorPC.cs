@@ -21,11 +21,7 @@ public class ChapterSelectorPC : MonoBehaviour
     {
         // Each line is title;image;level;past-or-present;description, line j for chapter j + 1.
         // English when the language has none.
-        TextAsset chaptersText = Resources.Load("chapters_" + Game.GetSelectedLanguageInfo().code) as TextAsset;
-        if (chaptersText == null)
-        {
-            chaptersText = Resources.Load("chapters_en") as TextAsset;
-        }
+        TextAsset chaptersText = CommentsParser.LoadLocalized("chapters");
         if (chaptersText == null)
         {
             Debug.LogError("Error: Unable to locate the chapters file. (" + GetType() + ")");

@@ -271,15 +271,25 @@ public class CommentsParser : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The lines of "&lt;baseName&gt;_&lt;code&gt;" for the selected language, else of the English one.
+	/// The text resource "&lt;baseName&gt;_&lt;code&gt;" for the selected language, else the English one; null when
+	/// neither exists.
 	/// </summary>
-	private static string[] ReadLines(string baseName)
+	public static TextAsset LoadLocalized(string baseName)
 	{
 		TextAsset asset = Resources.Load(baseName + "_" + Game.GetSelectedLanguageInfo().code, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
 		{
 			asset = Resources.Load(baseName + "_en", typeof(TextAsset)) as TextAsset;
 		}
+		return asset;
+	}
+
+	/// <summary>
+	/// The lines of "&lt;baseName&gt;_&lt;code&gt;" for the selected language, else of the English one.
+	/// </summary>
+	private static string[] ReadLines(string baseName)
+	{
+		TextAsset asset = LoadLocalized(baseName);
 		if (asset == null)
 		{
 			Debug.LogWarning("(CommentsParser) - No texts named " + baseName);

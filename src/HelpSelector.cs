@@ -29,11 +29,8 @@ public class HelpSelector : ClickableObject {
 
 		// Resources are cached, as they are never uninstantiated
 		string fileName = "help_icons_" + Game.GetSelectedLanguageInfo().code;
-		TextAsset file = Resources.Load(fileName) as TextAsset;
-		if(file == null) {
-			// English when the language has none
-			file = Resources.Load("help_icons_en") as TextAsset;
-		}
+		// English when the language has none
+		TextAsset file = CommentsParser.LoadLocalized("help_icons");
 		if(file == null) {
 			Debug.Log("Error: Unable to locate the \""+fileName+"\" file. ("+GetType()+")");
 			return;
