@@ -591,10 +591,12 @@ public class ChapterSelector : ClickableObject
     {
         string chapterBtnType = string.Empty;
 
-        // Outside all-episodes mode, curIdx plus prevChapters converts a card index to a global
-        // chapter index. This ignores the leading episode card that shifts indexes by one. Only a
-        // played game has a continue button.
-        if (Game.HasPlayedBefore && ((allEpisodes && curIdx == Game.CurrentChapter - 1) || curIdx + (Game.episodes[episode].prevChapters) == Game.CurrentChapter - 1))
+        // Outside all-episodes mode, a chapter card's index less the leading episode card, plus
+        // prevChapters, converts it to a global chapter index; episode cards hold no chapter. Only
+        // a played game has a continue button.
+        int firstChapterCard = (Game.episodes[episode].episodeNumber > 1) ? 1 : 0;
+        bool isChapterCard = curIdx >= firstChapterCard && curIdx < firstChapterCard + numberOfChapters;
+        if (Game.HasPlayedBefore && ((allEpisodes && curIdx == Game.CurrentChapter - 1) || (isChapterCard && curIdx - firstChapterCard + Game.episodes[episode].prevChapters == Game.CurrentChapter - 1)))
         {
             chapterBtnType = "button_continue";
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ArabicSupport;
 using UnityEngine;
 
 /// <summary>
@@ -47,7 +48,8 @@ public class ChapterSelectorPC : MonoBehaviour
 
                 ChapterSelectorButtonPC button = AddButton("chapter_" + (j + 1));
                 button.ChapterIndex = j;
-                button.ChapterTitle = chapterInfo[0];
+                // Farsi is passed through ArabicFixer, as on the chapter cards.
+                button.ChapterTitle = (Game.GetSelectedLanguage() == GameLanguage.FARSI) ? ArabicFixer.Fix(chapterInfo[0], false, false) : chapterInfo[0];
                 button.LevelName = chapterInfo[2];
                 button.GameTime = (chapterInfo[3] == "past") ? WarpController.GameTime.PAST : WarpController.GameTime.PRESENT;
 

@@ -10,6 +10,8 @@ public class ClickableEpisodeSelect : ClickableObject
 
 	public override bool Select()
 	{
+		base.Select();
+
 		MenuLevelManager manager = Camera.main.GetComponent<MenuLevelManager>();
 		if (!manager)
 		{

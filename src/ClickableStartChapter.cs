@@ -12,6 +12,8 @@ public class ClickableStartChapter : ClickableObject
 
 	public override bool Select()
 	{
+		base.Select();
+
 		// Clearing progress unlocks chapters again, which would rebuild the cards (and destroy this
 		// button) while the chapter loads.
 		ChapterSelector selector = GetComponentInParent<ChapterSelector>();

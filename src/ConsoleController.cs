@@ -5,9 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Plays the game with a gamepad (UserInteractionType.CONSOLE). Gamepad input switches the game to console mode. In a
 /// level the stick walks the hero, the objects near him highlight themselves and are listed here as selectable, the
-/// one nearest to him is selected, and the action button clicks it through the InputController; the stick up or down
-/// chooses an item on the inventory bar to use on it. In menus the stick moves one highlight between the registered
-/// ConsoleButtons and the action button clicks the highlighted one. The back button does what Escape does.
+/// one nearest to him is selected, and the action button clicks it through the InputController (while a dialogue or
+/// monologue shows, its next button); the stick up or down chooses an item on the inventory bar to use on it. In menus
+/// the stick moves one highlight between the registered ConsoleButtons and the action button clicks the highlighted one. The back button does what Escape does.
 /// Scripts stop the stick from walking the hero with "freezecontroller" until "unfreezecontroller".
 /// Put it on a persistent object that exists before the levels and screens (e.g. the Game object), and give it the
 /// highlighting prefab: an object with a ConsoleObjectHighlight and the renderer to fade.
@@ -278,7 +278,14 @@ public class ConsoleController : MonoBehaviour
 		UpdateSelection();
 		UpdateInventory(!IsScriptFrozen && isUpOrDown ? stick.y : 0f);
 
-		if (Rewired.ActionDown && selectedObject && !IsScriptFrozen)
+		// While the hero talks, the action button turns the page as a tap on the box's next button does.
+		GameObject nextButton = DialogController.GetNextButton();
+
+		if (Rewired.ActionDown && nextButton)
+		{
+			FindObjectOfType<InputController>().ConsoleCallClickCallbacks(Camera.main.WorldToScreenPoint(nextButton.transform.position), false);
+		}
+		else if (Rewired.ActionDown && selectedObject && !IsScriptFrozen)
 		{
 			ClickSelectedObject();
 		}

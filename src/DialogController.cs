@@ -101,6 +101,14 @@ public class DialogController : MonoBehaviour
     return false;
   }
 
+  /// <summary>
+  /// The shown dialogue's or monologue's next button, which turns its page; null when none is on show.
+  /// </summary>
+  public static GameObject GetNextButton()
+  {
+    return IsDialogueWindowOnScreen() ? dialogController.nextButton : null;
+  }
+
   public static void CheckSavedMessage()
   {
     dialogController = FindObjectOfType<DialogController>();

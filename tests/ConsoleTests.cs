@@ -11,6 +11,8 @@ public class ConsoleTests : GameTest
 	private const string ACTION = "joystick button 0";
 	private const string BACK = "joystick button 1";
 	private const string COMMENT = "newcam/camera/dialog/commentBoxContainer/commentbox";
+	private const string DIALOGUE = "newcam/camera/dialog/dialogBoxContainer/dialogbox";
+	private const string MONOLOGUE = "newcam/camera/dialog/monologBoxContainer/monologbox";
 
 	private static void Press(string button = ACTION)
 	{
@@ -164,6 +166,35 @@ public class ConsoleTests : GameTest
 	}
 
 	[Fact]
+	public void ButtonTurnsTheDialoguesLinesToItsEndAndClosesTheMonologue()
+	{
+		StartLevel();
+		Press();
+		WalkTo(11f);
+		Press();
+		Host.RunFor(3f);
+		foreach (string line in new string[] { "You are late again, Joe.", "The tram broke down.", "Just find that safe." })
+		{
+			Assert.Equal(line, Text(DIALOGUE));
+			Press();
+			Host.RunFor(0.5f);
+		}
+		Assert.Null(GameObject.Find(DIALOGUE));
+		Host.RunFor(1f);
+		Assert.NotNull(GameObject.Find("newcam/camera/buttons/inv_time_machine_on"));
+
+		WalkTo(-13f);
+		Press();
+		Host.RunFor(3f);
+		Assert.Equal("Static and a distant song.", Text(MONOLOGUE));
+		Press();
+		Host.RunFor(0.5f);
+		Press();
+		Host.RunFor(0.5f);
+		Assert.Null(GameObject.Find(MONOLOGUE));
+	}
+
+	[Fact]
 	public void SelectionPrefersObjectsAheadOfTheHero()
 	{
 		// At 1.5 walking right the note is nearer (5.5 behind) than the safe (6.5 ahead), but behind counts double.
@@ -292,6 +323,38 @@ public class ConsoleTests : GameTest
 		Press();
 		Host.RunFor(1f);
 		Assert.True(Lit("button_continue(Clone)"));
+		Assert.Equal(1, HighlightCount());
+	}
+
+	[Theory]
+	[InlineData("ep1_chapters", "button_episode_card")]
+	[InlineData("ep2_chapters", "button_continue(Clone)")]
+	public void ConsoleModeOnCardsTheMouseOpenedHighlightsOnlyAChapterCardOfThisEpisodeForTheCurrentChapter(string screen, string lit)
+	{
+		// Episode two bought, the current chapter is its first, 6: episode one's cards centre their trailing episode
+		// card, episode two's The Station's card, after their leading episode card.
+		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 5);
+		PlayerPrefs.SetInt(PersistentData.EPISODE_TWO_UNLOCKED, 1);
+		PlayerPrefs.SetInt(PersistentData.CURRENT_CHAPTER, 6);
+		StartGame();
+		ClickableObject.ExecuteCommands("level=" + screen);
+		Host.RunFor(1.5f);
+		Assert.Equal(screen, CurrentScreen());
+
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		System.Console.SetOut(output);
+		try
+		{
+			Press();
+			Host.RunFor(1f);
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
+		Assert.DoesNotContain("Error", output.ToString());
+		Assert.True(Lit(lit));
 		Assert.Equal(1, HighlightCount());
 	}
 

@@ -103,6 +103,21 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void AFarsiTitleOnThePcListIsTheSameTextAsOnItsChapterCard()
+	{
+		// The test's chapters_fa.txt holds chapter one in Farsi.
+		PlayerPrefs.SetString(PersistentData.LANGUAGE, "FARSI");
+		StartGame(languageChosen: false);
+		Scenes.Click("button_play");
+		Host.RunFor(1.5f);
+		string listed = Text("chapter_1/title");
+		ClickableObject.ExecuteCommands("level=ep1_chapters");
+		Host.RunFor(1.5f);
+		Assert.Equal(listed, GameObject.Find("chapter_selector").transform.GetChild(0).Find("title").GetComponent<TextMesh>().text);
+		Assert.NotEqual("یادداشت", listed);
+	}
+
+	[Fact]
 	public void StartingAChapterOfThePcListOpensItsLevelAndTheTitlesContinueGoesOnWhereItWasLeft()
 	{
 		StartGame();

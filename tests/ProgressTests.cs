@@ -331,6 +331,15 @@ public class ProgressTests : GameTest
 		StartGame(languageChosen: false);
 		Scenes.Click("english");
 		Assert.Contains("event click {name=language_select.english}", AnalyticsService.Received);
+		ClickableObject.ExecuteCommands("level=episodes");
+		Host.RunFor(1.5f);
+		Scenes.Click("episode_2");
+		Assert.Contains("event click {name=episodes.episode_2}", AnalyticsService.Received);
+		ClickableObject.ExecuteCommands("level=pc_chapters");
+		Host.RunFor(1.5f);
+		Scenes.Click("chapter_1/button");
+		Scenes.Click("chapter_1/button_start");
+		Assert.Contains("event click {name=pc_chapters.button_start}", AnalyticsService.Received);
 
 		StartLevel();
 		Scenes.Click("radio");
