@@ -76,14 +76,14 @@ public class ConsoleTests : GameTest
 	}
 
 	/// <summary>
-	/// Episode one's chapter cards.
+	/// An episode's chapter cards, episode one's unless named.
 	/// </summary>
-	private void OpenChapters()
+	private void OpenChapters(string screen = "ep1_chapters")
 	{
 		StartGame();
-		ClickableObject.ExecuteCommands("level=ep1_chapters");
+		ClickableObject.ExecuteCommands("level=" + screen);
 		Host.RunFor(1.5f);
-		Assert.Equal("ep1_chapters", CurrentScreen());
+		Assert.Equal(screen, CurrentScreen());
 	}
 
 	[Fact]
@@ -336,10 +336,7 @@ public class ConsoleTests : GameTest
 		PlayerPrefs.SetInt(PersistentData.EP_ONE_UNLOCKED_CHAPTERS, 5);
 		PlayerPrefs.SetInt(PersistentData.EPISODE_TWO_UNLOCKED, 1);
 		PlayerPrefs.SetInt(PersistentData.CURRENT_CHAPTER, 6);
-		StartGame();
-		ClickableObject.ExecuteCommands("level=" + screen);
-		Host.RunFor(1.5f);
-		Assert.Equal(screen, CurrentScreen());
+		OpenChapters(screen);
 
 		System.IO.TextWriter console = System.Console.Out;
 		System.IO.StringWriter output = new System.IO.StringWriter();
