@@ -151,8 +151,17 @@ public class ChapterSelector : ClickableObject
     {
         base.OnDestroy();
 
+        if (ConsoleController.Instance)
+        {
+            ConsoleController.Instance.OnMenuButtonSelected -= OnMenuButtonSelected;
+        }
+
         chapterPrefab = null;
-        chapters.Clear();
+        // No chapters were built when the chapters file is missing.
+        if (chapters != null)
+        {
+            chapters.Clear();
+        }
         chapters = null;
     }
 

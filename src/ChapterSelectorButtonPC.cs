@@ -227,9 +227,15 @@ public class ChapterSelectorButtonPC : ClickableObject
         DeactivateButtons();
     }
 
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        button.onClickedCallback += OnButtonClicked;
+    }
+
     protected override void Start()
     {
-        button.onClickedCallback += OnButtonClicked;
+        // The button callback is added in OnEnable, so it comes back when the object is re-enabled.
     }
 
     // Update is called once per frame
@@ -302,11 +308,11 @@ public class ChapterSelectorButtonPC : ClickableObject
         }
     }
 
-    private void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         // Clearing onClicked drops all subscribers, so listeners must subscribe again after the
-        // object is re-enabled. The button callback is added only in Start, so it is not restored
-        // on re-enable.
+        // object is re-enabled. The button callback comes back in OnEnable.
         button.onClickedCallback -= OnButtonClicked;
         onClicked = null;
     }

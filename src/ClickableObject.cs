@@ -895,6 +895,17 @@ public class ClickableObject : MonoBehaviour
         }
 	}
 
+	protected virtual void OnDisable()
+	{
+        // Unsubscribes what OnEnable subscribed, so a re-enabled object listens once and a
+        // destroyed one not at all.
+        if (ConsoleController.Instance)
+        {
+            ConsoleController.Instance.OnConsoleModeActivated -= ActivateHighlights;
+            ConsoleController.Instance.OnConsoleModeDeactivated -= DeactivateHighlights;
+        }
+	}
+
 	// Use this for initialization
 	protected virtual void Start()
 	{

@@ -71,7 +71,6 @@ public class ConsoleController : MonoBehaviour
 
 			if (value)
 			{
-				OnConsoleModeActivated = LiveListeners(OnConsoleModeActivated);
 				if (OnConsoleModeActivated != null)
 				{
 					OnConsoleModeActivated();
@@ -84,7 +83,6 @@ public class ConsoleController : MonoBehaviour
 				RemoveObjectHighlights();
 				ShowItemHighlights(null);
 
-				OnConsoleModeDeactivated = LiveListeners(OnConsoleModeDeactivated);
 				if (OnConsoleModeDeactivated != null)
 				{
 					OnConsoleModeDeactivated();
@@ -514,7 +512,6 @@ public class ConsoleController : MonoBehaviour
 
 		HighlightMenuButton(next);
 
-		OnMenuButtonSelected = LiveListeners(OnMenuButtonSelected);
 		if (OnMenuButtonSelected != null)
 		{
 			OnMenuButtonSelected(next, direction);
@@ -580,29 +577,5 @@ public class ConsoleController : MonoBehaviour
 		RequireRemove = false;
 		isWalking = false;
 		walkDirection = ConsoleWalkDirection.STOP;
-	}
-
-	/// <summary>
-	/// Drops listeners whose objects are gone, e.g. the clickables of a level already left, which subscribe in
-	/// OnEnable and never unsubscribe.
-	/// </summary>
-	private static T LiveListeners<T>(T listeners) where T : Delegate
-	{
-		if (listeners == null)
-		{
-			return null;
-		}
-
-		Delegate live = null;
-
-		foreach (Delegate listener in listeners.GetInvocationList())
-		{
-			if (!(listener.Target is UnityEngine.Object target) || target)
-			{
-				live = Delegate.Combine(live, listener);
-			}
-		}
-
-		return (T)live;
 	}
 }

@@ -57,6 +57,8 @@ public class HelpSelector : ClickableObject {
 				}
 			}
 		}
+		// Only the slots that got a card, so the scroll range ends at the last card
+		icons = Array.FindAll(icons, icon => icon != null);
 	}
 
 	protected override void Update() {
@@ -66,6 +68,9 @@ public class HelpSelector : ClickableObject {
 
 		// Updates parent
 		base.Update();
+
+		// No cards without the help file
+		if(icons == null) return;
 
 		// Updates the internal scrolling
 		if(!isScrolling) {

@@ -32,12 +32,12 @@ public class HeroTinter : ClickableObject {
 	
 	const string PREFS_COLOR_PREFIX = "markerColor_";
 	/// <summary>
-	/// With an empty prefix, position, curve type and curve power all share the bare marker name as
-	/// key, so each save overwrites the others.
+	/// Each value has a prefix of its own, so position, curve type and curve power are saved under
+	/// separate keys.
 	/// </summary>
-	const string PREFS_POSITION_PREFIX = "";
-	const string PREFS_CURVETYPE_PREFIX = "";
-	const string PREFS_CURVEPOWER_PREFIX = "";
+	const string PREFS_POSITION_PREFIX = "markerPosition_";
+	const string PREFS_CURVETYPE_PREFIX = "markerCurveType_";
+	const string PREFS_CURVEPOWER_PREFIX = "markerCurvePower_";
 	
 	private bool shouldCalculateColor = false;
 	private float heroPos; // x
@@ -128,7 +128,8 @@ public class HeroTinter : ClickableObject {
 	}
 
 	/// <summary>
-	/// Beyond either end of the marker range the end marker's colour is used unchanged.
+	/// Beyond either end of the marker range, or on the last marker, the end marker's colour is used
+	/// unchanged.
 	/// </summary>
 	private Color CalculateColor(float xPosToCompare) {
 		// First check if there is even any color to calculate
@@ -136,7 +137,7 @@ public class HeroTinter : ClickableObject {
 		if (xPosToCompare > markers[0].xPosition) {
 			return markers[0].color;
 		}
-		if (xPosToCompare < markers[markers.Count - 1].xPosition) {
+		if (xPosToCompare <= markers[markers.Count - 1].xPosition) {
 			return markers[markers.Count - 1].color;
 		}
 		

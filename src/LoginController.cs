@@ -65,8 +65,10 @@ public class LoginController : MonoBehaviour {
 			gameObject.SetActive(false);
 			return;
 		}
+	}
 
-		// Events
+	private void OnEnable() {
+		// Events, added again each time the object is enabled, as OnDisable removes them
 		loginButton.onClickedCallback += OnLoginClicked;
 		openPopupButton.onClickedCallback += OnOpenPopupClicked;
 		closePopupButton.onClickedCallback += OnClosePopupClicked;

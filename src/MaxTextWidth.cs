@@ -75,8 +75,9 @@ public class MaxTextWidth : MonoBehaviour
       foreach (string word in words)
       {
         float wordWidth = GetWordWidth(word.Trim());
-        // The width check lets an over-long word take a line of its own instead of breaking it.
-        if ((width + wordWidth > maxWidth * RATIO) && (width > 0))
+        // The width check counts the space before the word, and lets an over-long word take a line
+        // of its own instead of breaking it.
+        if ((width + spaceSize + wordWidth > maxWidth * RATIO) && (width > 0))
         {
           lineText += "\n";
           ++lineCount;

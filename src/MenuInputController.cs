@@ -106,7 +106,7 @@ public class MenuInputController : MonoBehaviour
 			isUsed = true;
 
 			// touch begin - start tracking this touch
-			if (t.phase == TouchPhase.Began && isDown == false) 
+			if (t.phase == TouchPhase.Began && isDown == false && clickDelay < 0) 
       {
 				fingerIdx = t.fingerId;
 				isDown = true;
@@ -129,7 +129,7 @@ public class MenuInputController : MonoBehaviour
 			}
 			
 			// touch ended - reset information and perform click or release state
-			if (t.phase == TouchPhase.Ended && t.fingerId == fingerIdx && isDown == true && clickDelay < 0 ) 
+			if (t.phase == TouchPhase.Ended && t.fingerId == fingerIdx && isDown == true) 
       {
 				fingerIdx = -1;
 				isDown = false;

@@ -90,9 +90,8 @@ public class ShowSplashImages : MonoBehaviour
 		public float	displayDuration = 3f;
         public Vector2  transformSize = Vector2.one;
         /// <summary>
-        /// Defaults to (1,1,0), so an image with no adjustment is moved one unit on x and y from
-        /// the start position.
+        /// Defaults to zero, so an image with no adjustment stays at the start position.
         /// </summary>
-        public Vector3  transformPosAdjust = Vector2.one;
+        public Vector3  transformPosAdjust = Vector3.zero;
 	}
 }

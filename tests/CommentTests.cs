@@ -57,6 +57,18 @@ public class CommentTests : GameTest
 	}
 
 	[Fact]
+	public void AnObjectWithoutCommentsRunsItsActionStraightAway()
+	{
+		StartLevel();
+		CallbackProbe lamp = Scenes.Box("lamp", GameObject.Find("boss").transform.parent, 2, 15, 3, 6, true).AddComponent<CallbackProbe>();
+		Host.Frames(2);
+
+		ClickAndWait("lamp");
+		Assert.Equal(1, lamp.actions);
+		Assert.True(string.IsNullOrEmpty(Shown(COMMENT)));
+	}
+
+	[Fact]
 	public void AnInventoryItemSelectedGivesTheCommentAndActionOfThatPairing()
 	{
 		StartLevel();

@@ -76,6 +76,15 @@ public class ConsoleTests : GameTest
 	}
 
 	/// <summary>
+	/// How many of the controller's listeners to that event are the object's.
+	/// </summary>
+	private static int Listeners(string eventName, Object target)
+	{
+		System.Delegate listeners = (System.Delegate)typeof(ConsoleController).GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ConsoleController.Instance);
+		return listeners == null ? 0 : System.Array.FindAll(listeners.GetInvocationList(), d => (object)d.Target == target).Length;
+	}
+
+	/// <summary>
 	/// An episode's chapter cards, episode one's unless named.
 	/// </summary>
 	private void OpenChapters(string screen = "ep1_chapters")
@@ -353,6 +362,25 @@ public class ConsoleTests : GameTest
 		Assert.DoesNotContain("Error", output.ToString());
 		Assert.True(Lit(lit));
 		Assert.Equal(1, HighlightCount());
+	}
+
+	[Fact]
+	public void ButtonsAndChapterCardsListenToTheControllerOnlyWhileTheyAreThere()
+	{
+		OpenChapters();
+		ChapterSelector cards = Object.FindObjectOfType<ChapterSelector>();
+		GameObject start = GameObject.Find("button_start(Clone)");
+		ClickableObject button = start.GetComponent<ClickableObject>();
+		start.SetActive(false);
+		start.SetActive(true);
+		Assert.Equal(1, Listeners("OnConsoleModeActivated", button));
+		Assert.Equal(1, Listeners("OnConsoleModeDeactivated", button));
+		Assert.Equal(1, Listeners("OnMenuButtonSelected", cards));
+
+		ClickableObject.ExecuteCommands("level=pc_title");
+		Host.RunFor(1.5f);
+		Assert.Equal(0, Listeners("OnConsoleModeActivated", button) + Listeners("OnConsoleModeDeactivated", button));
+		Assert.Equal(0, Listeners("OnMenuButtonSelected", cards));
 	}
 
 	[Fact]

@@ -373,6 +373,22 @@ public class HeroTests : GameTest
 		Assert.Equal(Color.white, past.color);
 	}
 
+	[Fact]
+	public void AMarkersSavedPositionAndCurveComeBackWhenATinterWakes()
+	{
+		StartLevel();
+		Material first = Tinter(Layers.FUTURE);
+		HeroTinter tinter = GameObject.Find("tinter").GetComponent<HeroTinter>();
+		tinter.SetMarkerPosition("right", 20);
+		tinter.SetMarkerCurve("right", HeroTinter.CurveType.FAST, 1);
+		Host.Frames(3);
+		Assert.NotEqual(new Color(0.5f, 0, 0.5f), first.color);
+
+		Material second = Tinter(Layers.FUTURE);
+		Host.Frames(3);
+		Assert.Equal(first.color, second.color);
+	}
+
 	/// <summary>
 	/// A tinter of that time's layer with the markers "right" (x 10, red) and "left" (x -10, blue).
 	/// </summary>

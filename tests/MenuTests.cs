@@ -339,6 +339,14 @@ public class MenuTests : GameTest
 		Scenes.Click("pc/button");
 		Assert.Same(pc, heard);
 		Assert.StartsWith("current", pc.Button.GetComponent<Renderer>().sharedMaterial.name);
+
+		// Hidden and shown again, its button reaches the listener that subscribes again.
+		pc.gameObject.SetActive(false);
+		pc.gameObject.SetActive(true);
+		heard = null;
+		pc.onClicked = b => heard = b;
+		Scenes.Click("pc/button");
+		Assert.Same(pc, heard);
 	}
 
 	[Theory]
@@ -399,6 +407,13 @@ public class MenuTests : GameTest
 
 		Scenes.Click("button_close_login");
 		Assert.False(fail.enabled || other.disabled);
+
+		// Hidden and shown again, the login's buttons still answer.
+		GameObject login = GameObject.Find("login");
+		login.SetActive(false);
+		login.SetActive(true);
+		Scenes.Click("button_open_login");
+		Assert.True(other.disabled);
 	}
 
 	[Fact]
@@ -411,7 +426,8 @@ public class MenuTests : GameTest
 		Set(go.AddComponent<MaxTextWidth>(), "maxWidth", 3f);
 		go.SetActive(true);
 		Host.Frame();
-		Assert.Equal("aaaa bbbb \ncccc \n", text.text);
+		// A letter and a space are 6 wide: two words with the space between them (54) pass the limit (3 x 16.6).
+		Assert.Equal("aaaa \nbbbb \ncccc \n", text.text);
 	}
 
 	[Fact]
