@@ -24,22 +24,22 @@ public class NewsReader : ClickableObject {
 		if(www.error == null) {
 
 			// Opens the XML reader
-			TinyXmlReader arteryXmlReader = new TinyXmlReader(www.text);
-			while (arteryXmlReader.Read())
+			TinyXmlReader xmlReader = new TinyXmlReader(www.text);
+			while (xmlReader.Read())
 			{
-				if (arteryXmlReader.isOpeningTag && arteryXmlReader.tagName == "news")
+				if (xmlReader.isOpeningTag && xmlReader.tagName == "news")
 				{
-					while (arteryXmlReader.Read("news")) {
+					while (xmlReader.Read("news")) {
 
-						if (arteryXmlReader.isOpeningTag && arteryXmlReader.tagName == "item")
+						if (xmlReader.isOpeningTag && xmlReader.tagName == "item")
 						{
-							while (arteryXmlReader.Read("item")) {
+							while (xmlReader.Read("item")) {
 
-								if (arteryXmlReader.isOpeningTag && arteryXmlReader.tagName == "text")
+								if (xmlReader.isOpeningTag && xmlReader.tagName == "text")
 								{
-									content = arteryXmlReader.content;
-								} else if (arteryXmlReader.isOpeningTag && arteryXmlReader.tagName == "link") {
-									link = arteryXmlReader.content;
+									content = xmlReader.content;
+								} else if (xmlReader.isOpeningTag && xmlReader.tagName == "link") {
+									link = xmlReader.content;
 								}
 
 							}
