@@ -151,9 +151,9 @@ public class DialogController : MonoBehaviour
 
   public void Start()
   {
-    // Layout 0 gets taller lines and bigger, narrower glyphs; these statics are shared, so they
-    // stay changed for every later instance.
-    if ((int)Game.LAYOUT == 0)
+    // The phone layout gets taller lines and bigger, narrower glyphs; these statics are shared, so
+    // they stay changed for every later instance.
+    if (Game.LAYOUT == LayoutType.PHONE)
     {
       LINE_HEIGHT = 2.87f;
       fontSizeScale = 1.4f;
@@ -192,7 +192,7 @@ public class DialogController : MonoBehaviour
           break;
         case "actionbox":
           actionBox = child.gameObject;
-          if ((int)Game.LAYOUT != 0)
+          if (Game.LAYOUT != LayoutType.PHONE)
           {
             // Other layouts keep the z the scene gives the action box, so Update can pin it there
             // each frame.
@@ -201,7 +201,7 @@ public class DialogController : MonoBehaviour
           actionBox.transform.localScale = new Vector3(actionBox.transform.localScale.x * FONT_HORIZONTAL_SCALE, actionBox.transform.localScale.y, actionBox.transform.localScale.z);
           actionBox.GetComponent<TextMesh>().characterSize = fontSizeScale;
           actionBox.GetComponent<TextMesh>().lineSpacing = Game.GetSelectedLanguageInfo().lineSpacing;
-          if ((int)Game.LAYOUT == 0)
+          if (Game.LAYOUT == LayoutType.PHONE)
           {
             actionBox.transform.localPosition = new Vector3(actionBox.transform.localPosition.x, actionBox.transform.localPosition.y, ACTION_Z_POSITION);
           }

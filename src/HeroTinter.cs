@@ -231,10 +231,10 @@ public class HeroTinter : ClickableObject {
 
 	protected override void Start() {
 		base.Start();
-		// Layer 0 means visible in both times, 8 past only, 9 future only.
-		inBothGameTimes = gameObject.layer == 0;
-		inPast = gameObject.layer == 8;
-		inFuture = gameObject.layer == 9;
+		// By layer: visible in both times, in the past only or in the future only.
+		inBothGameTimes = gameObject.layer == (int)DetailLevel.Mask.Both;
+		inPast = gameObject.layer == (int)DetailLevel.Mask.GamePast;
+		inFuture = gameObject.layer == (int)DetailLevel.Mask.GameFuture;
 	}
 
 	protected override void Update() {
