@@ -108,7 +108,7 @@ public class ButtonsController : MonoBehaviour
 			return;
 		}
 
-		GameObject obj = (GameObject)Instantiate(itemPrefab);
+		GameObject obj = Instantiate(itemPrefab);
 		obj.name = itemName;
 		obj.transform.SetParent(transform, false);
 		obj.transform.localPosition = firstSlot + new Vector3(items.Count * itemSpacing, 0f, 0f);

@@ -462,7 +462,7 @@ public class ChapterSelector : ClickableObject
             // as there's nothing to restart from
             if (!hasPlayedBefore)
             {
-                GameObject newButton = (GameObject)Instantiate(chapterStartButtonPrefab);
+                GameObject newButton = Instantiate(chapterStartButtonPrefab);
                 newButton.transform.parent = chapters[i].gameObject.transform;
                 newButton.transform.localPosition = chapterStartButtonPrefab.transform.localPosition;
 
@@ -480,7 +480,7 @@ public class ChapterSelector : ClickableObject
                 if (Game.CurrentChapter == j + 1)
                 {
                     // current chapter shows restart button
-                    GameObject newButton = (GameObject)Instantiate(chapterRestartButtonPrefab);
+                    GameObject newButton = Instantiate(chapterRestartButtonPrefab);
                     newButton.transform.parent = chapters[i].gameObject.transform;
                     newButton.transform.localPosition = chapterRestartButtonPrefab.transform.localPosition;
 
@@ -498,7 +498,7 @@ public class ChapterSelector : ClickableObject
 
 
                     // also current chapter shows continue button which points to a different chapter level card
-                    GameObject newContinueButton = (GameObject)Instantiate(chapterContinueButtonPrefab);
+                    GameObject newContinueButton = Instantiate(chapterContinueButtonPrefab);
                     newContinueButton.transform.parent = chapters[i].gameObject.transform;
                     newContinueButton.transform.localPosition = chapterContinueButtonPrefab.transform.localPosition;
 
@@ -508,7 +508,7 @@ public class ChapterSelector : ClickableObject
                 }
                 else
                 {
-                    GameObject newButton = (GameObject)Instantiate(chapterStartButtonPrefab);
+                    GameObject newButton = Instantiate(chapterStartButtonPrefab);
                     newButton.transform.parent = chapters[i].gameObject.transform;
                     newButton.transform.localPosition = chapterStartButtonPrefab.transform.localPosition;
 

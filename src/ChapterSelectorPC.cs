@@ -67,7 +67,7 @@ public class ChapterSelectorPC : MonoBehaviour
 
     private ChapterSelectorButtonPC AddButton(string buttonName)
     {
-        GameObject go = (GameObject)Instantiate(chapterButtonPrefab);
+        GameObject go = Instantiate(chapterButtonPrefab);
         go.name = buttonName;
         int index = transform.childCount;
         go.transform.parent = transform;

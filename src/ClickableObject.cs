@@ -473,19 +473,19 @@ public class ClickableObject : MonoBehaviour
 					}
 					else if(commandValues.Length == 2)
 					{
-						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], (float)Convert.ToSingle(commandValues[1]), 0f, 0f);
+						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], Convert.ToSingle(commandValues[1]), 0f, 0f);
 					}
 					else if(commandValues.Length == 3)
 					{
-						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], (float)Convert.ToSingle(commandValues[1]), (float)Convert.ToSingle(commandValues[2]), 0f);
+						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], Convert.ToSingle(commandValues[1]), Convert.ToSingle(commandValues[2]), 0f);
 					}
 					else if(commandValues.Length == 4)
 					{
-						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], (float)Convert.ToSingle(commandValues[1]), (float)Convert.ToSingle(commandValues[2]), (float)Convert.ToSingle(commandValues[3]));
+						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], Convert.ToSingle(commandValues[1]), Convert.ToSingle(commandValues[2]), Convert.ToSingle(commandValues[3]));
 					}
 					else if(commandValues.Length == 5)
 					{
-						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], (float)Convert.ToSingle(commandValues[1]), (float)Convert.ToSingle(commandValues[2]), (float)Convert.ToSingle(commandValues[3]), (float)Convert.ToSingle(commandValues[4]));
+						Camera.main.GetComponent<MusicController>().PlaySfx(commandValues[0], Convert.ToSingle(commandValues[1]), Convert.ToSingle(commandValues[2]), Convert.ToSingle(commandValues[3]), Convert.ToSingle(commandValues[4]));
 					}
 					else
 					{
@@ -1189,7 +1189,7 @@ public class ClickableObject : MonoBehaviour
 
         isHighlighted = true;
 
-        GameObject highlightObject = (GameObject)Instantiate(ConsoleController.Instance.GetHighlightingPrefab());
+        GameObject highlightObject = Instantiate(ConsoleController.Instance.GetHighlightingPrefab());
 		highlightObj = highlightObject.GetComponent<ConsoleObjectHighlight>();
 		// The highlight is parented to this object so it follows it. It is placed at the console
 		// offset and pushed along z by HIGHLIGHT_Z_POS.

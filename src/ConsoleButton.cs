@@ -73,7 +73,7 @@ public class ConsoleButton : MonoBehaviour
 	{
 		if (highlighted && !highlight && ConsoleController.Instance)
 		{
-			GameObject highlightObject = (GameObject)Instantiate(ConsoleController.Instance.GetHighlightingPrefab());
+			GameObject highlightObject = Instantiate(ConsoleController.Instance.GetHighlightingPrefab());
 			highlight = highlightObject.GetComponent<ConsoleObjectHighlight>();
 			highlightObject.transform.parent = transform;
 			highlightObject.transform.position = (Vector3)Position + new Vector3(0, 0, HIGHLIGHT_Z_POS);

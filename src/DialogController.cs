@@ -128,11 +128,11 @@ public class DialogController : MonoBehaviour
         {
           // Replays the interrupted line when voices come back on; Next is the completion
           // callback, so the dialog advances when the clip ends.
-          dialogController.isWaitingOnVoiceFile = VoiceController.Play2DSound(dialogController.lastVoiceFilename, dialogController.lastVoiceDelay, new System.Action<bool>(dialogController.Next), false);
+          dialogController.isWaitingOnVoiceFile = VoiceController.Play2DSound(dialogController.lastVoiceFilename, dialogController.lastVoiceDelay, dialogController.Next, false);
         }
         else if (dialogController.messageObj)
         {
-          dialogController.isWaitingOnVoiceFile = VoiceController.Play3DSound(dialogController.lastVoiceFilename, dialogController.messageObj.transform.position, dialogController.lastVoiceDelay, new System.Action<bool>(dialogController.Next), false);
+          dialogController.isWaitingOnVoiceFile = VoiceController.Play3DSound(dialogController.lastVoiceFilename, dialogController.messageObj.transform.position, dialogController.lastVoiceDelay, dialogController.Next, false);
         }
       }
     }
@@ -744,12 +744,12 @@ public class DialogController : MonoBehaviour
             wasLastVoice2D = true;
             // While a clip plays, the timer alone cannot end the message; the clip's completion
             // calls Next.
-            isWaitingOnVoiceFile = VoiceController.Play2DSound(lastVoiceFilename, lastVoiceDelay, new System.Action<bool>(Next), false);
+            isWaitingOnVoiceFile = VoiceController.Play2DSound(lastVoiceFilename, lastVoiceDelay, Next, false);
           }
           else if (messageObj)
           {
             wasLastVoice2D = false;
-            isWaitingOnVoiceFile = VoiceController.Play3DSound(lastVoiceFilename, messageObj.transform.position, lastVoiceDelay, new System.Action<bool>(Next), false);
+            isWaitingOnVoiceFile = VoiceController.Play3DSound(lastVoiceFilename, messageObj.transform.position, lastVoiceDelay, Next, false);
           }
         }
         else

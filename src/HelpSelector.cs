@@ -42,7 +42,7 @@ public class HelpSelector : ClickableObject {
 		for(int i = 0; i < lines.Length; i++) {
 			string[] l = lines[i].Trim().Split(';');
 			if(l.Length < 2) continue;
-			icons[i] = (GameObject) GameObject.Instantiate(iconPrefab);
+			icons[i] = GameObject.Instantiate(iconPrefab);
 			icons[i].transform.parent = transform;
 			icons[i].transform.localPosition =
 				new Vector3((i + curPos) * SPACING, icons[i].transform.localPosition.y, icons[i].transform.localPosition.z);

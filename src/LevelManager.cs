@@ -92,7 +92,7 @@ public class LevelManager : MonoBehaviour
 			fadeController = fade.GetComponent<FadeController>();
 			
 			if (fadeController) {
-				fadeController.AddFadeDoneListener(new FadeController.FadeDone(LoadNewLevelDelayed));
+				fadeController.AddFadeDoneListener(LoadNewLevelDelayed);
 			} else {
 				Debug.Log ("Could not find FadeController component on fade object");
 			}
@@ -110,9 +110,9 @@ public class LevelManager : MonoBehaviour
   {
     if (fadeController) 
     {
-      // Delegates for the same instance method compare equal, so this fresh one removes the one
+      // Delegates for the same instance method compare equal, so this one removes the one
       // added in Awake.
-      fadeController.RemoveFadeDoneListener(new FadeController.FadeDone(LoadNewLevelDelayed));
+      fadeController.RemoveFadeDoneListener(LoadNewLevelDelayed);
     }
 
     hero = null;
@@ -320,7 +320,7 @@ public class LevelManager : MonoBehaviour
 	void FindHero() 
   {
 		if (hero == null) {
-			GameObject heroQ = Instantiate (heroPrefab) as GameObject;
+			GameObject heroQ = Instantiate (heroPrefab);
 			// Only a starting spot; the caller moves the hero with SetPosition afterwards.
 			heroQ.transform.position = new Vector3 (0, heroQ.transform.position.y, 10);
 			heroQ.name = "hero";

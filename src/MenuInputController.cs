@@ -69,7 +69,7 @@ public class MenuInputController : MonoBehaviour
   {
     if (Camera.main)
     {
-      Vector2 point = (Vector2)Camera.main.WorldToScreenPoint(worldPos);
+      Vector2 point = Camera.main.WorldToScreenPoint(worldPos);
       touched = FindObject(point, false);
       if (touched != null)
       {
