@@ -494,7 +494,7 @@ public class ChapterSelector : ClickableObject
                     consoleButtons[i].Add(consoleButton);
 
                     restartBtn = consoleButton;
-                    newButton.name = "button_" + "restart";
+                    newButton.name = "button_restart";
 
 
                     // also current chapter shows continue button which points to a different chapter level card
@@ -625,12 +625,12 @@ public class ChapterSelector : ClickableObject
         }
 
         // Buttons copied from a prefab are named after it with "(Clone)"; the restart button is renamed.
-        Transform buttonToHighlight = chapters[curIdx].transform.Find(chapterBtnType) ?? chapters[curIdx].transform.Find(chapterBtnType + "(Clone)");
+        Transform buttonTransform = chapters[curIdx].transform.Find(chapterBtnType) ?? chapters[curIdx].transform.Find(chapterBtnType + "(Clone)");
         ConsoleButton consoleButton;
 
-        HelperFuncs.Assert(this, buttonToHighlight != null, "Unable to find a button to highlight");
+        HelperFuncs.Assert(this, buttonTransform != null, "Unable to find a button to highlight");
 
-        consoleButton = buttonToHighlight.GetComponent<ConsoleButton>();
+        consoleButton = buttonTransform.GetComponent<ConsoleButton>();
 
         HelperFuncs.Assert(this, consoleButton != null, "Unable to find a ConsoleButton script on the button to highlight");
 

@@ -83,7 +83,6 @@ public class ClickableObject : MonoBehaviour
 
     public static Action<string> OnObjectChange = null;
 	public static ClickableObject[] allObjects = null;
-	static Dictionary<string, int> ar;
 
 	public static void Refresh()
 	{
@@ -579,11 +578,11 @@ public class ClickableObject : MonoBehaviour
 					}
 					break;
 				case "playheroanim":
-					GameObject heroObj1 = GameObject.Find("hero");
+					GameObject heroToAnimate = GameObject.Find("hero");
 					
-					if(heroObj1 != null)
+					if(heroToAnimate != null)
 					{
-						HeroAnimation component = heroObj1.GetComponent<HeroAnimation>();
+						HeroAnimation component = heroToAnimate.GetComponent<HeroAnimation>();
 						
 						if(commandValues.Length == 2)
 						{
