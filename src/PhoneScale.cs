@@ -9,7 +9,7 @@ using UnityEngine;
 public class PhoneScale : MonoBehaviour 
 {
 	/// <summary>
-	/// Not used by the code shown.
+	/// Not used.
 	/// </summary>
 	private const float scale = 0.75f;
 	// Use this for initialization

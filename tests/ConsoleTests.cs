@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Playing with a gamepad (issue 8): the ConsoleController on the boot scene's Game object, driven through the host's
+/// Playing with a gamepad: the ConsoleController on the boot scene's Game object, driven through the host's
 /// joystick axes and buttons.
 /// </summary>
 public class ConsoleTests : GameTest

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game's first scene (the splash) and the credits screen, as the example builds them (issue 11).
+/// The game's first scene (the splash) and the credits screen, as the example builds them.
 /// </summary>
 public class SplashAndCreditsTests : GameTest
 {
