@@ -204,17 +204,17 @@ public class ChapterSelector : ClickableObject
                 {
                     // Two buttons are restart then continue; the name check also handles the
                     // reverse order.
-                    int restartButtonIndex = (buttons[0].name == "button_continue") ? 0 : 1;
+                    int continueButtonIndex = (buttons[0].name == "button_continue") ? 0 : 1;
 
                     // if this button is active, pick it
-                    if (buttons[restartButtonIndex].gameObject.activeInHierarchy)
+                    if (buttons[continueButtonIndex].gameObject.activeInHierarchy)
                     {
-                        ConsoleController.Instance.HighlightMenuButton(buttons[restartButtonIndex]);
+                        ConsoleController.Instance.HighlightMenuButton(buttons[continueButtonIndex]);
                     }
                     else
                     {
                         // otherwise highlight the other button
-                        ConsoleController.Instance.HighlightMenuButton(buttons[1 - restartButtonIndex]);
+                        ConsoleController.Instance.HighlightMenuButton(buttons[1 - continueButtonIndex]);
                     }
                 }
             }

@@ -320,14 +320,14 @@ public class LevelManager : MonoBehaviour
 	void FindHero() 
   {
 		if (hero == null) {
-			GameObject heroQ = Instantiate (heroPrefab);
+			GameObject heroObject = Instantiate (heroPrefab);
 			// Only a starting spot; the caller moves the hero with SetPosition afterwards.
-			heroQ.transform.position = new Vector3 (0, heroQ.transform.position.y, 10);
-			heroQ.name = "hero";
+			heroObject.transform.position = new Vector3 (0, heroObject.transform.position.y, 10);
+			heroObject.name = "hero";
 
-      if (heroQ)
+      if (heroObject)
       {
-        hero = heroQ.GetComponent<HeroController>();
+        hero = heroObject.GetComponent<HeroController>();
       }
 
 			CameraInput cameraInput = GetComponent<CameraInput>();
