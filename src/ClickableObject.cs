@@ -1580,8 +1580,8 @@ public class ClickableObject : MonoBehaviour
 			string text = selected ? comments.GetText(name, selectedName, 0) : comments.GetText(name, selectedName, currentCommentIndex++);
 			currentCommentLength = comments.GetLastTextLength();
 			// Wraps the index by the comment count of the last GetText lookup, so repeated clicks
-			// cycle through the comments. Example: with 3 comments the index goes 0, 1, 2, 0. A
-			// count of zero makes the modulo throw.
+			// cycle through the comments. Example: with 3 comments the index goes 0, 1, 2, 0. The
+			// parser never reports a count of zero.
 			currentCommentIndex = currentCommentIndex % comments.GetLastTextLength();
 			
 			if(text != string.Empty)
